@@ -1,0 +1,23 @@
+using CAlisV6Soap.ServiceReference1;
+
+namespace AlisV6Soap
+{
+    public class CAlisV6Soap
+    {
+        private AlisWebServicePortTypeClient oWs;
+        private string m_sURL;
+        public void  Init(string sURL)
+        {
+            this.m_sURL = sURL;
+            oWs = new AlisWebServicePortTypeClient();
+        }
+
+
+        public string SendAndGetMessage(string sSend)
+        {
+            return oWs.putAndGetMessage(sSend);
+
+        }
+
+    }
+}
