@@ -6,10 +6,14 @@ namespace AlisV6Soap
     {
         private AlisWebServicePortTypeClient oWs;
         private string m_sURL;
+        public CAlisV6Soap(string sURL)
+        {
+            Init(sURL);
+        }
         public void  Init(string sURL)
         {
             this.m_sURL = sURL;
-            oWs = new AlisWebServicePortTypeClient();
+            oWs = new AlisWebServicePortTypeClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(m_sURL));
         }
 
 

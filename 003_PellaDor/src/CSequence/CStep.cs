@@ -657,8 +657,8 @@ namespace CSequence
             //
             Send_xml = CreateInputQueryDef();
 
-            CAlisV6MQ oMQ = null;
-            CAlisV6Soap oSoap = null;
+            AlisV6MQ.CAlisV6MQ oMQ = null;
+            AlisV6Soap.CAlisV6Soap oSoap = null;
 
             if (bIsWebService)
             {
@@ -752,8 +752,8 @@ namespace CSequence
         public bool CalculateUpdateQueryDef(bool bIsWebService, String sInFilename, String sOutFilename)
         {
             bool bRet = false;
-            CAlisV6MQ oMQ = null;
-            CAlisV6Soap oSoap = null;
+            AlisV6MQ.CAlisV6MQ oMQ = null;
+            AlisV6Soap.CAlisV6Soap oSoap = null;
 
             string Ret_xml = "";
 

@@ -1,0 +1,16 @@
+#!/bin/bash
+# Builds Sequence and runs all its tests: installs what it needs, starts PostgreSQL and the stand-ins, runs under Xvfb.
+. "$(dirname "$0")/services.sh"
+trap stop_services EXIT
+start_all || { echo "setup failed"; exit 1; }
+export SEQUENCE_RUN=$RUN
+rm -rf "$ROOT/tests/Sequence.Tests/TestResults"
+xvfb-run -a dotnet test "$ROOT/tests/Sequence.Tests/Sequence.Tests.csproj" --no-build --logger "trx;LogFileName=results.trx" "$@"
+rc=$?
+trx=$ROOT/tests/Sequence.Tests/TestResults/results.trx
+if [ -f "$trx" ]; then
+  passed=$(grep -o 'passed="[0-9]*"' "$trx" | head -1 | tr -dc 0-9)
+  failed=$(grep -o 'failed="[0-9]*"' "$trx" | head -1 | tr -dc 0-9)
+  echo "${passed:-0} passed, ${failed:-0} failed"
+fi
+exit $rc
