@@ -23,12 +23,14 @@ build() {
 }
 
 start_database() {
-  local bin=/usr/lib/postgresql/15/bin
-  rm -rf "$RUN/pg"; mkdir -p "$RUN/pg"; chown postgres "$RUN/pg"
-  LANG=C su postgres -c "$bin/initdb -D '$RUN/pg' -A trust -U postgres --no-locale -E UTF8" >/dev/null || return 1
+  local bin=/usr/lib/postgresql/15/bin fresh=
+  if [ ! -f "$RUN/pg/PG_VERSION" ]; then
+    fresh=1; mkdir -p "$RUN/pg"; chown postgres "$RUN/pg"
+    LANG=C su postgres -c "$bin/initdb -D '$RUN/pg' -A trust -U postgres --no-locale -E UTF8" >/dev/null || return 1
+  fi
   su postgres -c "$bin/pg_ctl -D '$RUN/pg' -o '-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1' -l '$RUN/pg/pg.log' -w start" >/dev/null || return 1
-  psql -h 127.0.0.1 -p $PGPORT -U postgres -q -c "create database sequence" &&
-  psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/005_Properties/src/Schema.sql"
+  [ -z "$fresh" ] || { psql -h 127.0.0.1 -p $PGPORT -U postgres -q -c "create database sequence" &&
+    psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/005_Properties/src/Schema.sql"; }
 }
 
 start_alis() {

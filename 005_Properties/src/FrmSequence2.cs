@@ -19,7 +19,7 @@ namespace Sequence {
         #region Variables
         private string m_sPath;
         private string m_sId;
-        private FileSequence oFileSequence = null;
+        private FileSequence oFileSequence = new FileSequence();
         private bool bSCbConnected = false;
         public enum eSourceControlState { CheckedIn, CheckedOutByMe, CheckedOutNotByMe, Unknown };
         private eSourceControlState eSCState = eSourceControlState.Unknown;
@@ -530,6 +530,7 @@ order by t_api_qd_process_step_params.id";
         }
 
         public void RunSequence() {
+            toolStripButton2.ToolTipText = "Cancel";
             CLog rls = new CLog(oIni, rtbErrors);
             CheckToSave();
             Cursor.Current = Cursors.WaitCursor;
@@ -1153,7 +1154,7 @@ End;";
             oReorder.ShowDialog(this);
             if (oReorder.bToSave) {
                 foreach (CStep oStep in oFileSequence.oSteps) {
-                    usStep oUsStep = (usStep)panel1.Controls[oStep.GetControlName()];
+                    usStep oUsStep = panel1.Controls[oStep.GetControlName()] as usStep;
                     if(oUsStep != null) oUsStep.UpdateId(oStep.sId);
                 }
                 string sSql = @"Begin 
@@ -1465,8 +1466,8 @@ from T_API_QD_PROCESS_STEP where PROCESS_ID=$PROCESS_ID$
 
         private void allDownToolStripMenuItem_Click(object sender, EventArgs e) {
             foreach (CStep oStep in oFileSequence.oSteps) {
-                ((usStep)panel1.Controls[oStep.GetControlName()]).Top += 120;
-                oStep.SetDisplayValue("Y", ((usStep)panel1.Controls[oStep.GetControlName()]).Top.ToString());
+                panel1.Controls[oStep.GetControlName()].Top += 120;
+                oStep.SetDisplayValue("Y", panel1.Controls[oStep.GetControlName()].Top.ToString());
             }
         }
 
