@@ -4,6 +4,9 @@
 trap stop_services EXIT
 start_all || { echo "setup failed"; exit 1; }
 export SEQUENCE_RUN=$RUN
+# View Logs and History open pages through xdg-open, which hands them to $BROWSER: here a recorder
+printf '#!/bin/sh\necho "$@" >> "%s/browser.log"\n' "$RUN" > "$RUN/browser.sh"; chmod +x "$RUN/browser.sh"
+export BROWSER=$RUN/browser.sh
 rm -rf "$ROOT/tests/Sequence.Tests/TestResults"
 xvfb-run -a dotnet test "$ROOT/tests/Sequence.Tests/Sequence.Tests.csproj" --no-build --logger "trx;LogFileName=results.trx" "$@"
 rc=$?

@@ -27,9 +27,12 @@ namespace AlisStub
             while (true)
             {
                 HttpListenerContext oContext = oListener.GetContext();
-                try { AnswerSoap(oContext); }
-                catch (Exception ex) { Console.WriteLine(ex); }
-                oContext.Response.Close();
+                ThreadPool.QueueUserWorkItem(o =>
+                {
+                    try { AnswerSoap(oContext); }
+                    catch (Exception ex) { Console.WriteLine(ex); }
+                    oContext.Response.Close();
+                });
             }
         }
 

@@ -35,7 +35,7 @@ namespace Sequence.Tests
                 m_oQueue.Add(() =>
                 {
                     try { oAction(); } catch (Exception ex) { oError = ex; }
-                    finally { m_oDialogHandler = null; oDone.Set(); }
+                    finally { m_oDialogHandler = null; m_bAnyForm = false; oDone.Set(); }
                 });
                 oDone.Wait();
             }
@@ -65,9 +65,28 @@ namespace Sequence.Tests
             });
         }
 
+        // Runs once on a tick of the UI thread's message loop, as a user's click while the program works
+        public static void Soon(Action oAction, int iAfterMs)
+        {
+            DateTime dtDue = DateTime.Now.AddMilliseconds(iAfterMs);
+            OnDialog(f => { if (DateTime.Now < dtDue) return false; oAction(); return true; });
+            m_bAnyForm = true;
+        }
+
+        private static bool m_bAnyForm;
+
         private static void AnswerDialog()
         {
             if (m_oDialogHandler == null) return;
+            if (m_bAnyForm)
+            {
+                if (m_oDialogHandler(null))
+                {
+                    m_bAnyForm = false;
+                    m_oDialogHandler = null;
+                }
+                return;
+            }
             foreach (Form oForm in Application.OpenForms.Cast<Form>().ToArray())
             {
                 if (oForm.Modal && oForm.Visible && m_oDialogHandler != null && m_oDialogHandler(oForm))
