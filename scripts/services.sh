@@ -3,6 +3,7 @@ ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 RUN=$ROOT/run
 PGPORT=55432
 ALISURL=http://127.0.0.1:58080/alis/
+WIKIPORT=58081 WIKIPASS=SequenceWiki2026
 export MONO_IOMAP=all LANG=en_US.UTF-8 MQSTUB_ROOT=$RUN/mq
 PIDS=()
 
@@ -16,6 +17,8 @@ install_packages() {
   if [ ${#need[@]} -gt 0 ]; then
     apt-get update -q && DEBIAN_FRONTEND=noninteractive apt-get install -y -q "${need[@]}" || return 1
   fi
+  [ -f /usr/share/mediawiki/api.php ] && dpkg -s php-sqlite3 >/dev/null 2>&1 || {
+    apt-get update -q && DEBIAN_FRONTEND=noninteractive apt-get install -y -q --no-install-recommends php8.2-cgi mini-httpd mediawiki php-sqlite3 php-cli; } || return 1
 }
 
 build() {
@@ -41,10 +44,26 @@ start_alis() {
   return 1
 }
 
+# MediaWiki (Debian's package) on a loopback port: SQLite, anonymous editing off, the account of the settings file
+start_wiki() {
+  local dir=$RUN/wiki
+  if [ ! -f "$dir/conf/LocalSettings.php" ]; then
+    rm -rf "$dir"; mkdir -p "$dir/data" "$dir/conf"
+    php /usr/share/mediawiki/maintenance/install.php --dbtype sqlite --dbpath "$dir/data" --dbname wiki --confpath "$dir/conf" \
+      --server http://127.0.0.1:$WIKIPORT --scriptpath "" --lang en --pass $WIKIPASS "Wiki" Admin > "$dir/install.log" 2>&1 || return 1
+    echo "\$wgGroupPermissions['*']['edit'] = false;" >> "$dir/conf/LocalSettings.php"
+  fi
+  MW_CONFIG_FILE=$dir/conf/LocalSettings.php php -S 127.0.0.1:$WIKIPORT -t /usr/share/mediawiki > "$RUN/wiki.log" 2>&1 &
+  PIDS+=($!)
+  for i in $(seq 50); do curl -sf -o /dev/null "http://127.0.0.1:$WIKIPORT/api.php" && return 0; sleep 0.2; done
+  return 1
+}
+
 # The run folder: the settings file where the code looks for it (C:\Zalvetra\Sequence\Sequence.ini under MONO_IOMAP)
 make_run_folder() {
   mkdir -p "$RUN/C:/Zalvetra/Sequence" "$RUN/C:/Temp" "$RUN/Logs" "$RUN/Temp" "$RUN/Backup"
   cp "$ROOT/005_Properties/src/Sequence.ini" "$RUN/C:/Zalvetra/Sequence/Sequence.ini"
+  cp "$ROOT/005_Properties/src/bin/Debug/net48/DotNetWikiBot.dll" "$RUN/" # CWikiSourceControl loads it from the working folder
 }
 
 stop_services() {
@@ -54,5 +73,5 @@ stop_services() {
 }
 
 start_all() {
-  install_packages && build && mkdir -p "$RUN" && make_run_folder && start_database && start_alis
+  install_packages && build && mkdir -p "$RUN" && make_run_folder && start_database && start_alis && start_wiki
 }

@@ -1230,6 +1230,8 @@ End;";
                             RunSql(sUpdateSql);
                             oWikiSourceControl.CheckOut(tstbId.Text, tstbName.Text, GetUserName());
                             this.UpdateIcon();
+                            oFileSequence.oSteps.Clear();
+                            panel1.Controls.Clear();
                             this.RefreshScreen();
                         } else if (oRes == DialogResult.No) {
                             oWikiSourceControl.CheckOut(tstbId.Text, tstbName.Text, GetUserName());
@@ -1341,6 +1343,8 @@ End;";
                     if (oRes == DialogResult.Yes) {
                         string sUpdateSql = "Begin\r\n" + sMasterData.Replace("\n", "\r\n") + "End;\r\n";
                         RunSql(sUpdateSql);
+                        oFileSequence.oSteps.Clear();
+                        panel1.Controls.Clear();
                         this.RefreshScreen();
                     }
                 }

@@ -37,6 +37,13 @@ namespace Sequence {
             } catch (Exception ex) {
                 MessageBox.Show(ex.Message + " (" + sConnectionString + ")", "Database", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+            if (oIni.IniReadValue("Wiki", "Path") != "") {
+                m_oWiki = new CWikiSourceControl();
+                if (!m_oWiki.Connect(oIni.IniReadValue("Wiki", "Path"), oIni.IniReadValue("Wiki", "User"), oIni.IniReadValue("Wiki", "Password"), oIni.IniReadValue("Wiki", "Library", "Sequence"))) {
+                    MessageBox.Show(m_oWiki.sLastError, "Source control", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    m_oWiki = null;
+                }
+            }
             this.Shown += new EventHandler(MDISequence_Shown);
         }
 

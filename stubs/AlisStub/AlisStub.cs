@@ -29,6 +29,7 @@ namespace AlisStub
                 HttpListenerContext oContext = oListener.GetContext();
                 ThreadPool.QueueUserWorkItem(o =>
                 {
+                    oContext.Response.KeepAlive = false;
                     try { AnswerSoap(oContext); }
                     catch (Exception ex) { Console.WriteLine(ex); }
                     oContext.Response.Close();
@@ -72,6 +73,7 @@ namespace AlisStub
             byte[] arrBody = Encoding.UTF8.GetBytes("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><" + sOperation +
                 " xmlns=\"http://alis\"><return>" + SecurityElement.Escape(sResult) + "</return></" + sOperation + "></s:Body></s:Envelope>");
             oContext.Response.ContentType = "text/xml; charset=utf-8";
+            oContext.Response.ContentLength64 = arrBody.Length;
             oContext.Response.OutputStream.Write(arrBody, 0, arrBody.Length);
         }
 

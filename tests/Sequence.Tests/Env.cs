@@ -15,7 +15,7 @@ namespace Sequence.Tests
     {
         public const string sIniPath = @"C:\Zalvetra\Sequence\Sequence.ini";
         public static readonly IniFile oIni;
-        private static int m_iNextProcess = 1000;
+        private static int m_iNextProcess = 100;
 
         static Env()
         {
@@ -39,7 +39,7 @@ namespace Sequence.Tests
 
         public static int NewProcessId()
         {
-            return ++m_iNextProcess + Environment.TickCount % 100000 * 10;
+            return ++m_iNextProcess; // small, as CWikiSourceControl keeps ids as Int16; check.sh starts with an empty database
         }
 
         // A step of a stored process, written through CStep.Save as the program writes it

@@ -82,6 +82,7 @@ namespace Sequence.Tests
             {
                 Assert.Equal(System.Data.ConnectionState.Open, Mdi().GetConnection().State);
                 Assert.Equal("PostgreSQL", Mdi().GetConnectionType());
+                Assert.True(Mdi().GetWiki().bConnected);
             });
         }
 

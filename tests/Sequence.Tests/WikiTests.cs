@@ -1,0 +1,140 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using CSequence;
+using Xunit;
+
+namespace Sequence.Tests
+{
+    // Source control through the MediaWiki that check.sh starts: the Source Control menu and CWikiSourceControl
+    public class WikiTests
+    {
+        private static CWikiSourceControl Wiki()
+        {
+            CWikiSourceControl oWiki = new CWikiSourceControl();
+            Assert.True(oWiki.Connect(Env.oIni.IniReadValue("Wiki", "Path"), "Admin", Env.oIni.IniReadValue("Wiki", "Password"), "Sequence"), oWiki.sLastError);
+            return oWiki;
+        }
+
+        private static FrmSequence2.eSourceControlState State(FrmSequence2 oFrm)
+        {
+            return Ui.GetField<FrmSequence2.eSourceControlState>(oFrm, "eSCState");
+        }
+
+        private static bool Enabled(FrmSequence2 oFrm, string sItem)
+        {
+            return Ui.GetField<ToolStripMenuItem>(oFrm, sItem).Enabled;
+        }
+
+        private static FrmSequence2 CheckedIn(out int iProcess)
+        {
+            iProcess = ProgramTests.Demo();
+            FrmSequence2 oFrm = ProgramTests.Open(iProcess);
+            Assert.True(Enabled(oFrm, "sourceControlToolStripMenuItem"));
+            Ui.Click(oFrm, "checkInToolStripMenuItem_Click");
+            Assert.Equal(FrmSequence2.eSourceControlState.CheckedOutByMe, State(oFrm));
+            Ui.Click(oFrm, "checkInToolStripMenuItem_Click");
+            return oFrm;
+        }
+
+        [Fact]
+        public void W1_W2_check_in_puts_the_sql_on_the_page_and_marks_the_status()
+        {
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = CheckedIn(out int iProcess);
+                Assert.Equal(FrmSequence2.eSourceControlState.CheckedIn, State(oFrm));
+                Assert.False(Enabled(oFrm, "checkInToolStripMenuItem"));
+                Assert.True(Enabled(oFrm, "checkOutToolStripMenuItem"));
+                Assert.Equal(oFrm.GetSaveCommand().Replace("\r\n", "\n") + "\n", Wiki().GetText("Demo" + iProcess));
+                Assert.Equal("-", Wiki().FindById(iProcess.ToString()).sCheckedOutTo);
+
+                Wiki().CheckOut(iProcess.ToString(), "Demo" + iProcess, "Other");
+                Ui.Click(oFrm, "toolStripButton6_Click");
+                Assert.Equal(FrmSequence2.eSourceControlState.CheckedOutNotByMe, State(oFrm));
+                Assert.False(Enabled(oFrm, "checkInToolStripMenuItem") || Enabled(oFrm, "checkOutToolStripMenuItem"));
+                Ui.Click(oFrm, "checkOutToolStripMenuItem_Click");
+                Assert.StartsWith("Checked out by Other at ", ProgramTests.Messages(oFrm));
+            });
+        }
+
+        [Fact]
+        public void W3_check_out_when_equal_then_already_mine()
+        {
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = CheckedIn(out int iProcess);
+                Ui.Click(oFrm, "checkOutToolStripMenuItem_Click");
+                Assert.Equal(FrmSequence2.eSourceControlState.CheckedOutByMe, State(oFrm));
+                Assert.Equal("Admin", Wiki().FindByName("Demo" + iProcess).sCheckedOutTo);
+                Ui.Click(oFrm, "checkOutToolStripMenuItem_Click");
+                Assert.StartsWith("Already checked out by you (Admin)", ProgramTests.Messages(oFrm));
+            });
+        }
+
+        [Fact]
+        public void W3_W4_master_loaded_when_different()
+        {
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = CheckedIn(out int iProcess);
+                ProgramTests.Steps(oFrm)[0].sName = "LocalName";
+                Ui.OnMessageBox(DialogResult.Yes);
+                Ui.Click(oFrm, "checkOutToolStripMenuItem_Click");
+                Assert.Equal(FrmSequence2.eSourceControlState.CheckedOutByMe, State(oFrm));
+                Assert.Equal("Const", ProgramTests.Box(oFrm, "usStep1").Text);
+
+                ProgramTests.Steps(oFrm)[0].sName = "LocalAgain";
+                Ui.OnMessageBox(DialogResult.Yes);
+                Ui.Click(oFrm, "updateToolStripMenuItem_Click");
+                Assert.Equal("Const", ProgramTests.Steps(oFrm)[0].sName);
+                Assert.Equal("Const", ProgramTests.Db("select NAME from T_API_QD_PROCESS_STEP where ID=1 and PROCESS_ID=" + iProcess));
+            });
+        }
+
+        [Fact]
+        public void W5_compare_writes_master_and_local()
+        {
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = CheckedIn(out int iProcess);
+                ProgramTests.Steps(oFrm)[1].sName = "LocalName";
+                Assert.ThrowsAny<Exception>(() => Ui.Click(oFrm, "compareToolStripMenuItem_Click")); // Winmerge.exe is not here
+                Assert.Contains("'Get',1", File.ReadAllText(@"C:\Temp\Master.sql"));
+                Assert.Contains("'LocalName',1", File.ReadAllText(@"C:\Temp\Local.sql"));
+            });
+        }
+
+        [Fact]
+        public void W7_the_source_control_calls()
+        {
+            CWikiSourceControl oWiki = Wiki();
+            string sName = "Api" + Env.NewProcessId(), sId = Env.NewProcessId().ToString();
+            oWiki.Add(sName, sId, "first", "Admin");
+            Assert.Equal("", oWiki.sLastError);
+            oWiki.Add(sName, "1" + sId, "again", "Admin");
+            Assert.StartsWith("Page Text already exists", oWiki.sLastError);
+            oWiki.Add(sName + "B", sId, "again", "Admin");
+            Assert.StartsWith("Page Id already exists", oWiki.sLastError);
+            Assert.Equal(sId, oWiki.FindByName(sName).sRowTypeId);
+            Assert.Contains(sId, oWiki.GetStatusCSVList().Split(','));
+            oWiki.CheckIn(sName, sId, "second", "Admin");
+            Assert.Equal("second\n", oWiki.GetText(sName));
+
+            string[] arrHistory = oWiki.GetHistory(sName).Split('\t');
+            Assert.Equal(new[] { "Admin", "Admin" }, new[] { arrHistory[0], arrHistory[1] });
+            Assert.True(int.Parse(arrHistory[4]) > int.Parse(arrHistory[5]));
+            string sData = "";
+            Assert.Contains("second", oWiki.GetHistoryAtDate(sName, DateTime.Now.AddMinutes(1), ref sData));
+            Assert.StartsWith("Admin\t" + DateTime.Now.ToString("yyyy/MM/dd"), sData);
+            Assert.Equal("", oWiki.GetHistoryAtDate(sName, DateTime.Now.AddDays(-1), ref sData));
+
+            oWiki.Delete(sId);
+            Assert.Null(oWiki.FindById(sId));
+
+            CWikiSourceControl oWrong = new CWikiSourceControl();
+            Assert.False(oWrong.Connect(Env.oIni.IniReadValue("Wiki", "Path"), "Admin", "wrong password", "Sequence"));
+            Assert.Contains("failed", oWrong.sLastError);
+        }
+    }
+}
