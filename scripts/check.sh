@@ -2,7 +2,7 @@
 # Builds Sequence and runs all its tests: installs what it needs, starts PostgreSQL and the stand-ins, runs under Xvfb.
 . "$(dirname "$0")/services.sh"
 trap stop_services EXIT
-rm -rf "$RUN/pg" "$RUN/wiki" "$RUN/Logs" "$RUN/Temp" "$RUN/Backup" "$RUN/C:" # the tests start from an empty database and wiki
+rm -rf "$PGDIR" "$RUN/wiki" "$RUN/Logs" "$RUN/Temp" "$RUN/Backup" "$RUN/C:" # the tests start from an empty database and wiki
 start_all || { echo "setup failed"; exit 1; }
 export SEQUENCE_RUN=$RUN
 # View Logs and History open pages through xdg-open, which hands them to $BROWSER: here a recorder

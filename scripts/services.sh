@@ -6,6 +6,8 @@ ALISURL=http://127.0.0.1:58080/alis/
 WIKIPORT=58081 WIKIPASS=SequenceWiki2026
 export MONO_IOMAP=all LANG=en_US.UTF-8 MQSTUB_ROOT=$RUN/mq
 PIDS=()
+# PostgreSQL runs as the user postgres, who may not reach the checkout: its data lives under /var/tmp
+PGDIR=/var/tmp/sequence-pg-$(echo "$ROOT" | md5sum | cut -c1-8)
 
 install_packages() {
   local need=()
@@ -27,13 +29,13 @@ build() {
 
 start_database() {
   local bin=/usr/lib/postgresql/15/bin fresh=
-  if [ ! -f "$RUN/pg/PG_VERSION" ]; then
-    fresh=1; mkdir -p "$RUN/pg"; chown postgres "$RUN/pg"
-    LANG=C su postgres -c "$bin/initdb -D '$RUN/pg' -A trust -U postgres --no-locale -E UTF8" >/dev/null || return 1
+  if [ ! -f "$PGDIR/PG_VERSION" ]; then
+    fresh=1; rm -rf "$PGDIR"; mkdir -p "$PGDIR"; chown postgres "$PGDIR"; chmod 700 "$PGDIR"
+    LANG=C su postgres -c "$bin/initdb -D '$PGDIR' -A trust -U postgres --no-locale -E UTF8" >/dev/null || return 1
   fi
-  su postgres -c "$bin/pg_ctl -D '$RUN/pg' -o '-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1' -l '$RUN/pg/pg.log' -w start" >/dev/null || return 1
-  [ -z "$fresh" ] || { psql -h 127.0.0.1 -p $PGPORT -U postgres -q -c "create database sequence" &&
-    psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/005_Properties/src/Schema.sql"; }
+  su postgres -c "$bin/pg_ctl -D '$PGDIR' -o '-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1' -l '$PGDIR/pg.log' -w start" >/dev/null || return 1
+  [ -z "$fresh" ] || { LC_ALL=C psql -h 127.0.0.1 -p $PGPORT -U postgres -q -c "create database sequence" &&
+    LC_ALL=C psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/005_Properties/src/Schema.sql"; }
 }
 
 start_alis() {
@@ -68,7 +70,7 @@ make_run_folder() {
 
 stop_services() {
   for p in "${PIDS[@]}"; do kill "$p" 2>/dev/null; done
-  [ -d "$RUN/pg" ] && su postgres -c "/usr/lib/postgresql/15/bin/pg_ctl -D '$RUN/pg' -m fast stop" >/dev/null 2>&1
+  [ -d "$PGDIR" ] && su postgres -c "/usr/lib/postgresql/15/bin/pg_ctl -D '$PGDIR' -m fast stop" >/dev/null 2>&1
   return 0
 }
 

@@ -116,6 +116,12 @@ namespace Sequence.Tests
                 Env.Step(q, c, p, "Upd", "QueryDefUpdate", "SetPolicy", "Change").In("PolicyNo", "Get>Found").Out("Saved", "/Root/SetPolicy/PolicyNo/text()");
                 Env.Step(q, c, p, "After", "Constants").Out("Done", "yes");
             });
+            int iDown = Store((q, c, p) =>
+            {
+                Env.Step(q, c, p, "Upd", "QueryDefUpdate", "SetPolicy", "Change").In("PolicyNo", "M2").Out("Saved", "/Root/SetPolicy/PolicyNo/text()");
+                Env.Step(q, c, p, "After", "Constants").Out("Done", "yes");
+                Env.Step(q, c, p, "Get", "QueryDef", "GetPolicy").In("PolicyNo", "M1").Out("Found", "/Root/GetPolicy/Row/PolicyNo/text()");
+            });
             string sManager = Env.oIni.IniReadValue("MQ", "QueueManager");
             try
             {
@@ -128,14 +134,17 @@ namespace Sequence.Tests
                     Assert.Equal("yes", Output(oFrm, "After"));
 
                     Env.oIni.IniWriteValue("MQ", "QueueManager", "QM.DOWN");
-                    Ui.Click(oFrm, "toolStripButton3_Click");
-                    Select(oFrm, "usStep1");
-                    Steps(oFrm)[0].lOutputs[0].sCalValue = "M1";
-                    Steps(oFrm)[0].bCalculated = true;
-                    Select(oFrm, "usStep2");
-                    Ui.Click(oFrm, "runStepToolStripMenuItem_Click");
-                    Assert.Equal("", Output(oFrm, "Upd"));
-                    Assert.StartsWith("Finished as", ProgramTests.Messages(oFrm));
+                    FrmSequence2 oDown = ProgramTests.Open(iDown);
+                    TextWriter oConsole = Console.Out;
+                    StringWriter oReport = new StringWriter();
+                    Console.SetOut(oReport);
+                    try { Run(oDown); } finally { Console.SetOut(oConsole); }
+                    Assert.Contains("Queue manager 'QM.DOWN' is not running", oReport.ToString());
+                    Assert.Contains("Finished at", ProgramTests.Messages(oDown));
+                    Assert.Equal("", Output(oDown, "After"));
+                    Select(oDown, "usStep3");
+                    Ui.Click(oDown, "runStepToolStripMenuItem_Click");
+                    Assert.Equal("", Output(oDown, "Get"));
                 });
             }
             finally

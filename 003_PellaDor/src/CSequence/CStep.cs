@@ -675,8 +675,8 @@ namespace CSequence
                 string sRequestQueue = oIniFile.IniReadValue("MQ", "RequestQueue");
                 string sResponseQueue = oIniFile.IniReadValue("MQ", "ResponseQueue");
 
-                oMQ.Init(sServer, sManager, sRequestQueue, sResponseQueue, sChannel);
-                Ret_xml = oMQ.SendAndGetMessage(Send_xml);
+                if (oMQ.Init(sServer, sManager, sRequestQueue, sResponseQueue, sChannel))
+                    Ret_xml = oMQ.SendAndGetMessage(Send_xml);
                 oMQ = new AlisV6MQ.CAlisV6MQ();
             }
             SaveResults(sInFilename, sOutFilename, Send_xml, Ret_xml);
