@@ -42,7 +42,7 @@ start_alis() {
   rm -rf "$MQSTUB_ROOT"
   mono "$ROOT/stubs/AlisStub/bin/Debug/net48/AlisStub.exe" $ALISURL QM.SEQUENCE ALIS.REQUEST ALIS.RESPONSE > "$RUN/alis.log" 2>&1 &
   PIDS+=($!)
-  for i in $(seq 50); do curl -s -o /dev/null "$ALISURL" && return 0; sleep 0.2; done
+  for i in $(seq 50); do kill -0 $! && curl -s -o /dev/null "$ALISURL" && return 0; sleep 0.2; done
   return 1
 }
 
@@ -57,7 +57,7 @@ start_wiki() {
   fi
   MW_CONFIG_FILE=$dir/conf/LocalSettings.php php -S 127.0.0.1:$WIKIPORT -t /usr/share/mediawiki > "$RUN/wiki.log" 2>&1 &
   PIDS+=($!)
-  for i in $(seq 50); do curl -sf -o /dev/null "http://127.0.0.1:$WIKIPORT/api.php" && return 0; sleep 0.2; done
+  for i in $(seq 50); do kill -0 $! && curl -sf -o /dev/null "http://127.0.0.1:$WIKIPORT/api.php" && return 0; sleep 0.2; done
   return 1
 }
 
