@@ -14,6 +14,7 @@ install_packages() {
   command -v mono >/dev/null || need+=(mono-complete)
   command -v xvfb-run >/dev/null || need+=(xvfb xauth)
   command -v xdg-open >/dev/null || need+=(xdg-utils)
+  command -v curl >/dev/null || need+=(curl)
   [ -e /usr/lib/postgresql/15/bin/initdb ] || need+=(postgresql)
   dpkg -s odbc-postgresql >/dev/null 2>&1 || need+=(odbc-postgresql unixodbc)
   if [ ${#need[@]} -gt 0 ]; then
