@@ -10,6 +10,7 @@ namespace Sequence {
         private const int iTitleHeight = 22;
         private const int iRowHeight = 15;
         private CStep m_oStep;
+        private Font m_oTitleFont;
         private eShowType m_eShowType = eShowType.Names;
         public bool bHasFocus = false;
 
@@ -18,6 +19,7 @@ namespace Sequence {
             this.BorderStyle = BorderStyle.FixedSingle;
             this.BackColor = Color.White;
             this.Font = new Font(FontFamily.GenericSansSerif, 8);
+            m_oTitleFont = new Font(Font, FontStyle.Bold);
             this.MouseDown += new MouseEventHandler(usStep_MouseDown);
             Display(oStep, oContextMenuStrip);
         }
@@ -88,7 +90,7 @@ namespace Sequence {
                 g.DrawImage(oImage, 3, 3, 16, 16);
                 iX = 22;
             }
-            g.DrawString(m_oStep.sName + " (" + m_oStep.sType + ")", new Font(Font, FontStyle.Bold), Brushes.Black, iX, 4);
+            g.DrawString(m_oStep.sName + " (" + m_oStep.sType + ")", m_oTitleFont, Brushes.Black, iX, 4);
             int iRow = 0;
             foreach (CInput oInput in m_oStep.lInputs)
                 DrawRow(g, iRow++, "> " + oInput.sName, m_eShowType == eShowType.Names ? oInput.sValue : oInput.sCalValue);

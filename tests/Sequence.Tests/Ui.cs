@@ -54,12 +54,11 @@ namespace Sequence.Tests
         }
 
         // Mono's MessageBox is a form of its own: press the button of that result
-        public static void OnMessageBox(DialogResult eResult, Action<string> oText = null)
+        public static void OnMessageBox(DialogResult eResult)
         {
             OnDialog(f =>
             {
                 if (f.GetType().Name != "MessageBoxForm") return false;
-                oText?.Invoke(string.Join("\n", f.Controls.Cast<Control>().Select(c => c.Text)) + GetField<string>(f, "msgbox_text"));
                 f.DialogResult = eResult;
                 return true;
             });
