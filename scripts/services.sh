@@ -66,6 +66,7 @@ start_wiki() {
 make_run_folder() {
   mkdir -p "$RUN/C:/Zalvetra/Sequence" "$RUN/C:/Temp" "$RUN/Logs" "$RUN/Temp" "$RUN/Backup"
   cp "$ROOT/005_Properties/src/Sequence.ini" "$RUN/C:/Zalvetra/Sequence/Sequence.ini"
+  sed -i "s|^LogFolder=.*|LogFolder=$RUN/Logs/|" "$RUN/C:/Zalvetra/Sequence/Sequence.ini" # the run log's In/Out links hold this folder
   cp "$ROOT/005_Properties/src/bin/Debug/net48/DotNetWikiBot.dll" "$RUN/" # CWikiSourceControl loads it from the working folder
 }
 

@@ -860,6 +860,7 @@ End;";
                 sSql = "insert into T_API_QD_PROCESS (ID,NAME) values((select Nvl(max(ID),0)+1 from T_API_QD_PROCESS), '" + tstbName.Text.Replace("'", "''") + "' )";
                 sSql = CSqlString.TestType(sSql, this.GetConnectionType());
                 RunSql(sSql);
+                OpenByName(tstbName.Text);
             } else {
                 sSql = "Update T_API_QD_PROCESS set NAME='" + tstbName.Text.Replace("'", "''") + "' where ID=" + tstbId.Text;
                 sSql = CSqlString.TestType(sSql, this.GetConnectionType());
@@ -1164,6 +1165,9 @@ End;";
                 sSql += "end;";
                 RunSql(sSql);
                 this.Save();
+                oFileSequence.oSteps.Clear();
+                panel1.Controls.Clear();
+                this.RefreshScreen();
             }
         }
 

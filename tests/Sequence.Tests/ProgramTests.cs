@@ -127,14 +127,20 @@ namespace Sequence.Tests
         public void P3_new_process_saved()
         {
             string sName = "New" + Env.NewProcessId();
+            string sId = "";
             Ui.Run(() =>
             {
                 Ui.Click(Mdi(), "newToolStripMenuItem_Click");
                 FrmSequence2 oFrm = (FrmSequence2)Mdi().MdiChildren.Last();
                 Ui.GetField<ToolStripTextBox>(oFrm, "tstbName").Text = sName;
                 Ui.Click(oFrm, "tsbSave_Click");
+                sId = Ui.GetField<ToolStripTextBox>(oFrm, "tstbId").Text;
+                Ui.Click(oFrm, "tsbSave_Click");
+                Ui.Click(oFrm, "constantToolStripMenuItem_Click");
             });
+            Assert.Equal(Db("select max(ID) from T_API_QD_PROCESS where NAME='" + sName + "'"), sId);
             Assert.Equal("1", Db("select count(*) from T_API_QD_PROCESS where NAME='" + sName + "'"));
+            Assert.Equal("1", Db("select count(*) from T_API_QD_PROCESS_STEP where PROCESS_ID=" + sId));
         }
 
         [Fact]
@@ -276,6 +282,11 @@ namespace Sequence.Tests
                     ((Button)f.Controls["cmdOk"]).PerformClick();
                 });
                 Ui.Click(oFrm, "reorderToolStripMenuItem_Click");
+                CStep oGet = Steps(oFrm).Find(s => s.sName == "Get"), oConst = Steps(oFrm).Find(s => s.sName == "Const");
+                string[] arrY = { oGet.GetDisplayValue("Y", ""), oConst.GetDisplayValue("Y", "") };
+                Ui.Mouse(Ui.GetField<Panel>(oFrm, "panel1").Controls.OfType<usStep>().First(b => b.Text == "Get"), "MouseDown", 5, 5);
+                Ui.Click(oFrm, "downToolStripMenuItem_Click");
+                Assert.Equal(new[] { (Convert.ToInt32(arrY[0]) + 5).ToString(), arrY[1] }, new[] { oGet.GetDisplayValue("Y", ""), oConst.GetDisplayValue("Y", "") });
             });
             Assert.Equal("Get,Const,Note", Db("select string_agg(NAME, ',' order by ID) from T_API_QD_PROCESS_STEP where PROCESS_ID=" + iProcess));
             Assert.Equal("Const>Policy", Db("select PARAMS_VALUE from T_API_QD_PROCESS_STEP_PARAMS where PARAMS_TYPE='I' and STEP_ID=1 and PROCESS_ID=" + iProcess));

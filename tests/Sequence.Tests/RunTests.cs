@@ -100,7 +100,11 @@ namespace Sequence.Tests
                 Assert.Contains("Greeting , P7-ok!", sMessages);
             });
             Assert.Equal(iRunNum.ToString(), Env.oIni.IniReadValue("Settings", "RunNum"));
-            string sHtml = File.ReadAllText(Env.oIni.IniReadValue("Settings", "LogFolder") + "Run-" + iRunNum + ".html");
+            string sHtmlFile = Path.GetFullPath(Env.oIni.IniReadValue("Settings", "LogFolder") + "Run-" + iRunNum + ".html");
+            string sHtml = File.ReadAllText(sHtmlFile);
+            MatchCollection oLinks = Regex.Matches(sHtml, @"<a href=""([^""]+)"">(Input|Output).xml");
+            Assert.NotEmpty(oLinks);
+            foreach (Match oLink in oLinks) Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(sHtmlFile), oLink.Groups[1].Value)), oLink.Groups[1].Value);
             Assert.Equal(3, Count(sHtml, "<TD>Loop</TD>"));
             Assert.Equal(0, Count(sHtml, "<TD>Skipped</TD>"));
             string sInXml = Regex.Match(sHtml, @"<TD>Upd</TD>.*?<a href=""([^""]+)"">Input.xml", RegexOptions.Singleline).Groups[1].Value;
@@ -209,6 +213,29 @@ namespace Sequence.Tests
                 Ui.Click(oFrm, "showXMLToolStripMenuItem_Click");
                 Assert.Contains("<MethodName>Update</MethodName>", sIn);
                 Assert.Contains("<Update  Name=\"New2\"></Update>", sIn);
+            });
+        }
+
+        [Theory]
+        [InlineData("!=")]
+        [InlineData("<>")]
+        public void Run_rules_if_not_equal_runs_the_if_branch(string sOp)
+        {
+            int iProcess = Store((q, c, p) =>
+            {
+                Env.Step(q, c, p, "If", "IF").In("A", "x").In("Op", sOp).In("B", "y").Out("Result", "");
+                Env.Step(q, c, p, "Taken", "Constants").Out("X", "yes");
+                Env.Step(q, c, p, "Else", "ELSE");
+                Env.Step(q, c, p, "Skipped", "Constants").Out("X", "never");
+                Env.Step(q, c, p, "EndIf", "END IF");
+            });
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = ProgramTests.Open(iProcess);
+                Run(oFrm);
+                Assert.Equal("True", Output(oFrm, "If"));
+                Assert.Equal("yes", Output(oFrm, "Taken"));
+                Assert.Equal("", Output(oFrm, "Skipped"));
             });
         }
 

@@ -596,7 +596,7 @@ namespace CSequence
                     break;
                 case "!=":
                     {
-                        if (sInput != sInput2)
+                        if (sInput == sInput2)
                         {
                             m_FileSequence.bIfElseFlag = true;
                         }
@@ -611,7 +611,7 @@ namespace CSequence
                     break;
                 case "<>":
                     {
-                        if (sInput != sInput2)
+                        if (sInput == sInput2)
                         {
                             m_FileSequence.bIfElseFlag = true;
                         }
