@@ -19,7 +19,17 @@ namespace AlisV6Soap
 
         public string SendAndGetMessage(string sSend)
         {
-            return oWs.putAndGetMessage(sSend);
+            // Mono's HttpWebRequest resumes on the caller's SynchronizationContext: the UI thread, which waits here for it
+            System.Threading.SynchronizationContext oContext = System.Threading.SynchronizationContext.Current;
+            System.Threading.SynchronizationContext.SetSynchronizationContext(null);
+            try
+            {
+                return oWs.putAndGetMessage(sSend);
+            }
+            finally
+            {
+                System.Threading.SynchronizationContext.SetSynchronizationContext(oContext);
+            }
 
         }
 

@@ -88,6 +88,7 @@ namespace Sequence {
             int iX = 3;
             if (oImage != null) {
                 g.DrawImage(oImage, 3, 3, 16, 16);
+                oImage.Dispose();
                 iX = 22;
             }
             g.DrawString(m_oStep.sName + " (" + m_oStep.sType + ")", m_oTitleFont, Brushes.Black, iX, 4);

@@ -115,7 +115,7 @@ namespace Sequence.Tests
             {
                 MDISequence oMdi = new MDISequence(new[] { "Cmd" + iProcess, "PolicyNo=P7" });
                 oMdi.Show();
-                Ui.Click(oMdi, "MDISequence_Shown");
+                for (int i = 0; i < 50 && oMdi.MdiChildren.Length == 0; i++) Application.DoEvents(); // Shown runs the command line
                 FrmSequence2 oFrm = (FrmSequence2)oMdi.MdiChildren[0];
                 Assert.Equal("P7", Steps(oFrm)[0].lInputs[0].sValue);
                 Assert.Equal("P7", Steps(oFrm)[0].lOutputs[0].sCalValue);

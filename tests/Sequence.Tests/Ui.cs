@@ -2,6 +2,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -35,7 +36,12 @@ namespace Sequence.Tests
                 m_oQueue.Add(() =>
                 {
                     try { oAction(); } catch (Exception ex) { oError = ex; }
-                    finally { m_oDialogHandler = null; m_bAnyForm = false; oDone.Set(); }
+                    finally
+                    {
+                        m_oDialogHandler = null; m_bAnyForm = false;
+                        GC.Collect(); GC.WaitForPendingFinalizers(); // Mono's libgdiplus: drawing objects are freed while nothing draws
+                        oDone.Set();
+                    }
                 });
                 oDone.Wait();
             }
@@ -110,7 +116,7 @@ namespace Sequence.Tests
         {
             MethodInfo oMethod = o.GetType().GetMethod(sMethod, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
             try { return oMethod.Invoke(o, arrArgs); }
-            catch (TargetInvocationException ex) { throw ex.InnerException; }
+            catch (TargetInvocationException ex) { ExceptionDispatchInfo.Capture(ex.InnerException).Throw(); throw; }
         }
 
         // A handler as its menu item or button calls it
