@@ -24,7 +24,7 @@ namespace AlisV6MQ
 		{
 			bool	bResult = false;
 
-			if(	sServer != m_sServer || sManager != m_sManager ||
+			if(	mqQMgr == null || sServer != m_sServer || sManager != m_sManager ||
 				sRequest != m_sRequest || sResponse != m_sResponse ||
 				sChannel != m_sChannel ) {
 				m_sServer = sServer;
@@ -32,6 +32,9 @@ namespace AlisV6MQ
 				m_sRequest = sRequest;
 				m_sResponse = sResponse;
 				m_sChannel = sChannel;
+				if( mqQMgr != null )
+					mqQMgr.Disconnect();
+				mqQMgr = null;
 				try
 				{
 					mqQMgr = new MQQueueManager(m_sManager, m_sChannel, m_sServer);
@@ -42,6 +45,8 @@ namespace AlisV6MQ
 					Console.WriteLine(ex.ToString());
 				}
 			}
+			else
+				bResult = true;
 
 			return bResult;
 		}
@@ -61,8 +66,14 @@ namespace AlisV6MQ
 			requestMessage.WriteString(sSend);
 			requestMessage.CorrelationId = ConvertToBinary("416c69733030303000000000000000");
 			requestMessage.GroupId = ConvertToBinary("54657374");
-			requestQueue.Put(requestMessage);
-			requestQueue.Close();
+			try
+			{
+				requestQueue.Put(requestMessage);
+			}
+			finally
+			{
+				requestQueue.Close();
+			}
 
 			MQQueue responseQueue = mqQMgr.AccessQueue(m_sResponse, MQC.MQOO_FAIL_IF_QUIESCING + MQC.MQOO_INPUT_SHARED);
 			MQGetMessageOptions gmo = new MQGetMessageOptions();
@@ -92,13 +103,24 @@ namespace AlisV6MQ
 		public string displayQueueDepth()
 		{
 			MQQueueManager newQMgr = new MQQueueManager(m_sManager, m_sChannel, m_sServer);
-			MQQueue requestQueue = newQMgr.AccessQueue(m_sRequest, MQC.MQOO_INQUIRE + MQC.MQOO_INPUT_AS_Q_DEF + MQC.MQOO_FAIL_IF_QUIESCING);
-			MQQueue responseQueue = newQMgr.AccessQueue(m_sResponse, MQC.MQOO_INQUIRE + MQC.MQOO_INPUT_AS_Q_DEF + MQC.MQOO_FAIL_IF_QUIESCING);
+			MQQueue requestQueue = null;
+			MQQueue responseQueue = null;
+			string sDepth;
+			try
+			{
+				requestQueue = newQMgr.AccessQueue(m_sRequest, MQC.MQOO_INQUIRE + MQC.MQOO_INPUT_AS_Q_DEF + MQC.MQOO_FAIL_IF_QUIESCING);
+				responseQueue = newQMgr.AccessQueue(m_sResponse, MQC.MQOO_INQUIRE + MQC.MQOO_INPUT_AS_Q_DEF + MQC.MQOO_FAIL_IF_QUIESCING);
 
-			string sDepth = requestQueue.CurrentDepth.ToString() + "." + responseQueue.CurrentDepth.ToString();
-			requestQueue.Close();
-			responseQueue.Close();
-			newQMgr.Disconnect();
+				sDepth = requestQueue.CurrentDepth.ToString() + "." + responseQueue.CurrentDepth.ToString();
+			}
+			finally
+			{
+				if( requestQueue != null )
+					requestQueue.Close();
+				if( responseQueue != null )
+					responseQueue.Close();
+				newQMgr.Disconnect();
+			}
 
 			return sDepth;
 		}

@@ -14,6 +14,7 @@ namespace CSequence
        string m_sPassword = "";
        public string m_sSCSite = "";
        object m_oSite = null;
+       bool m_bStatusRead = false;
         public String sLastError;
         public List<CSCStatus> listCSCStatus = new List<CSCStatus>();
        public bool bConnected;
@@ -84,6 +85,7 @@ namespace CSequence
             m_sLogin = sLogin;
             m_sPassword = sPassword;
             m_sSCSite = sSCSite;
+            m_oSite = null; // log in again with these settings
             Connect();
             return sLastError == "";
         }
@@ -119,6 +121,7 @@ namespace CSequence
                     string s2 = sUpdate.Replace("\r\n", "");
                     s2 = s2.Replace("\n", "");
 
+                    this.GetSCStatus();
                     CSCStatus oItem = listCSCStatus.Find(item => item.sRowTypeId == sId);
                     if (oItem != null )
                     {
@@ -204,7 +207,7 @@ namespace CSequence
                         CSCStatus oStatus = new CSCStatus();
                         oStatus.sName = sName;
                         oStatus.sRowTypeId = sId;
-                        oStatus.sCheckedOutTo = sUser;
+                        oStatus.sCheckedOutTo = "-";
                         oStatus.sTimeDate = DateTime.Now.ToString();
                         listCSCStatus.Add(oStatus);
                         listCSCStatus.Sort(delegate(CSCStatus a, CSCStatus b)
@@ -222,6 +225,8 @@ namespace CSequence
         }
         void SaveStatus()
         {
+            if (!m_bStatusRead)
+                return; // the status page could not be read: writing the list back would erase its records
             String sText = "<Pre>\n";
             foreach (CSCStatus oRow in listCSCStatus)
             {
@@ -314,7 +319,8 @@ namespace CSequence
                     if (oPg == null)
                     {
                       bDone = true;
-                      sNameP = oPg.GetType().GetField("timestamp").GetValue(oPg).ToString();
+                      if (olastPg != null)
+                          sNameP = olastPg.GetType().GetField("timestamp").GetValue(olastPg).ToString();
                       bDone = true;
                     }
                     else
@@ -354,7 +360,7 @@ namespace CSequence
             int nHour = Convert.ToInt16(sTimes[0]);
             int nMin = Convert.ToInt16(sTimes[1]);
             int nSec = Convert.ToInt16(sTimes[2]);
-            if (sDateTimes[2] == "PM") { if (nHour < 12) nHour += 12; };
+            if (sDateTimes[2] == "PM") { if (nHour < 12) nHour += 12; } else if (nHour == 12) nHour = 0;
             DateTime dt = new DateTime(nYear, nMonth, nDay, nHour, nMin, nSec);
             return dt;
         }
@@ -435,6 +441,8 @@ namespace CSequence
             if (Connect() == true)
              {
             GetSCStatus();
+            if (!m_bStatusRead)
+                return;
             string sText = "<Pre>\n";
             foreach (CSCStatus oRow in listCSCStatus)
             {
@@ -469,6 +477,7 @@ namespace CSequence
             if ( Connect() == true)
             {
                 listCSCStatus.Clear();
+                m_bStatusRead = false;
                 Assembly oAss = Assembly.LoadFrom("DotNetWikiBot.dll");
                 Type oType = oAss.GetType("DotNetWikiBot.Page");
                 Object oPage = Activator.CreateInstance(oType, new Object[] { m_oSite, m_sSCSite });
@@ -483,17 +492,19 @@ namespace CSequence
                     foreach (String line in oText.Split('\n'))
                     {
                         string[] columnValues = line.Split(',');
-                        if (columnValues.Count() == 5)
+                        if (columnValues.Count() >= 5)
                         {
+                            int nNameCommas = columnValues.Count() - 5; // a name may hold commas
                             CSCStatus oStatus = new CSCStatus();
                             oStatus.sRowTypeId = columnValues[0];
-                            oStatus.sName = columnValues[1];
-                            oStatus.sVersion = columnValues[2];
-                            oStatus.sCheckedOutTo = columnValues[3];
-                            oStatus.sTimeDate = columnValues[4];
+                            oStatus.sName = String.Join(",", columnValues, 1, nNameCommas + 1);
+                            oStatus.sVersion = columnValues[2 + nNameCommas];
+                            oStatus.sCheckedOutTo = columnValues[3 + nNameCommas];
+                            oStatus.sTimeDate = columnValues[4 + nNameCommas];
                             listCSCStatus.Add(oStatus);
                         }
                     }
+                    m_bStatusRead = true;
                 }
                 catch (System.Exception e)
                 {

@@ -57,6 +57,7 @@ namespace Sequence {
             m_oStep.lInputs.Clear();
             m_oStep.lOutputs.Clear();
             int iId = 5;
+            foreach (CDisplay oDisplay in m_oStep.lDisplay) iId = Math.Max(iId, Convert.ToInt32(oDisplay.sID) + 1); // after the display ids
             foreach (DataGridViewRow oRow in dgvParams.Rows) {
                 string sName = Convert.ToString(oRow.Cells[1].Value);
                 if (oRow.IsNewRow || sName == "") continue;

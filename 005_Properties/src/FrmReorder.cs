@@ -50,7 +50,7 @@ namespace Sequence {
 
         private void cmdOk_Click(object sender, EventArgs e) {
             List<CStep> oSteps = new List<CStep>();
-            foreach (object oItem in lstSteps.Items) oSteps.Add(m_oFileSequence.FindStep(oItem.ToString()));
+            foreach (object oItem in lstSteps.Items) oSteps.Add(m_oFileSequence.oSteps.Find(s => s.sName == oItem.ToString() && !oSteps.Contains(s)));
             for (int i = 0; i < oSteps.Count; i++) oSteps[i].sId = (i + 1).ToString();
             m_oFileSequence.oSteps.Clear();
             m_oFileSequence.oSteps.AddRange(oSteps);

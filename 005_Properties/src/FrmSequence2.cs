@@ -548,7 +548,7 @@ order by t_api_qd_process_step_params.id";
                 oFileSequence.iCurrentStep = 1;
                 bool bFinished = false;
                 while (!bFinished) {
-                    if (oFileSequence.iCurrentStep <= oFileSequence.oSteps.Count()) {
+                    if (oFileSequence.iCurrentStep <= oFileSequence.oSteps.Max(element => Convert.ToInt32(element.sId))) {
                         CStep oStep = oFileSequence.oSteps.Find(element => element.sId == oFileSequence.iCurrentStep.ToString());
                         if (oStep != null) {
                             string sControlName = oStep.GetControlName();
@@ -847,7 +847,7 @@ End;";
             string sSql = "delete from T_API_QD_PROCESS where ID=" + tstbId.Text + ";\r\n";
             sSql += "delete from T_API_QD_PROCESS_STEP where PROCESS_ID=" + tstbId.Text + ";\r\n";
             sSql += "delete from T_API_QD_PROCESS_STEP_PARAMS where PROCESS_ID=" + tstbId.Text + ";\r\n";
-            sSql += "insert into T_API_QD_PROCESS (ID,NAME) values(" + tstbId.Text + ",'" + tstbName.Text + "' );\r\n";
+            sSql += "insert into T_API_QD_PROCESS (ID,NAME) values(" + tstbId.Text + ",'" + tstbName.Text.Replace("'", "''") + "' );\r\n";
             foreach (CStep oStep in oFileSequence.oSteps)
                 sSql += oStep.ToSql();
             return sSql;
@@ -1119,11 +1119,11 @@ End;";
 
         private void panel1_DragDrop(object sender, DragEventArgs e) {
             string[] filePaths = (string[])e.Data.GetData(DataFormats.FileDrop);
-            Point oC = System.Windows.Forms.Cursor.Position;
+            Point oC = panel1.PointToClient(System.Windows.Forms.Cursor.Position);
             foreach (string sFilename in filePaths) {
                 if (sFilename.Substring(sFilename.Length - 3, 3).ToLower() == "xml") {
-                    int iX = (oC.X - 15) / 210;
-                    int iY = (oC.Y - 15) / 120;
+                    int iX = (oC.X - 15) / 21;
+                    int iY = (oC.Y - 15) / 12;
                     AddStepFromFile(sFilename, iX, iY);
                 }
             }
@@ -1289,6 +1289,10 @@ End;";
 
         private void sequenceResultsToolStripMenuItem_Click(object sender, EventArgs e) {
             CStep oStep = FindFocusStep();
+            if (oStep == null) {
+                WriteMessage("Select a step", "sequenceResultsToolStripMenuItem_Click");
+                return;
+            }
             Results oResults = new Results(oStep.sId, oStep.sProcessId);
             oResults.ShowDialog(this);
         }
@@ -1373,11 +1377,13 @@ select max(ID)
 from t_api_qd_process 
 ";
             sSql = CSqlString.TestType(sSql, this.GetConnectionType());
+            DbCommand oDbCommand = null;
+            DbDataReader oDataReader = null;
             try {
-                DbCommand oDbCommand = GetConnection().CreateCommand();
+                oDbCommand = GetConnection().CreateCommand();
                 oDbCommand.CommandText = sSql;
                 oDbCommand.CommandType = CommandType.Text;
-                DbDataReader oDataReader = oDbCommand.ExecuteReader();
+                oDataReader = oDbCommand.ExecuteReader();
                 if (oDataReader.Read()) {
                     iRes = (Convert.ToInt32(oDataReader[0].ToString()) + 1).ToString();
                 };
@@ -1385,6 +1391,9 @@ from t_api_qd_process
 
             } catch (Exception ex) {
                 WriteMessage(ex.ToString(), "GetNextId");
+            } finally {
+                if (oDataReader != null) oDataReader.Close();
+                if (oDbCommand != null) oDbCommand.Dispose();
             }
             return iRes;
         }
@@ -1414,9 +1423,9 @@ from T_API_QD_PROCESS_STEP where PROCESS_ID=$PROCESS_ID$
         private void cloneToolStripMenuItem_Click(object sender, EventArgs e) {
             string sClone = GetSaveCommand();
             string sNextId = GetNextId();
-            sClone = sClone.Replace("(" + sId, "(" + sNextId);
-            sClone = sClone.Replace("ID=" + sId, "ID=" + sNextId);
-            sClone = sClone.Replace(tstbName.Text, tstbName.Text + "Clone");
+            sClone = sClone.Replace("(" + sId + ",", "(" + sNextId + ",");
+            sClone = sClone.Replace("ID=" + sId + ";", "ID=" + sNextId + ";");
+            sClone = sClone.Replace(tstbName.Text.Replace("'", "''"), tstbName.Text.Replace("'", "''") + "Clone");
             sClone = "Begin\r\n" + sClone.Replace("\n", "\r\n") + "End;\r\n";
             RunSql(sClone);
         }

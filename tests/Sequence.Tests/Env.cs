@@ -71,7 +71,7 @@ namespace Sequence.Tests
         public static void SaveProcess(DbConnection oConnection, int iProcess, string sName, FileSequence oSequence)
         {
             DbCommand oCommand = oConnection.CreateCommand();
-            oCommand.CommandText = "insert into T_API_QD_PROCESS (ID,NAME) values (" + iProcess + ",'" + sName + "')";
+            oCommand.CommandText = "insert into T_API_QD_PROCESS (ID,NAME) values (" + iProcess + ",'" + sName.Replace("'", "''") + "')";
             oCommand.ExecuteNonQuery();
             foreach (CStep oStep in oSequence.oSteps)
             {

@@ -20,7 +20,11 @@ namespace Sequence.Tests
             Assert.Equal("<Root><ReturnCode>1</ReturnCode><Pkg.GetPolicy><Row><PolicyNo>P1</PolicyNo></Row></Pkg.GetPolicy></Root>", sReply);
             Assert.Equal("0.0", oMQ.displayQueueDepth());
 
-            Assert.False(new AlisV6MQ.CAlisV6MQ().Init("127.0.0.1(1414)", "QM.NOT.RUNNING", "A", "B", "C"));
+            AlisV6MQ.CAlisV6MQ oLate = new AlisV6MQ.CAlisV6MQ();
+            string sLate = "QM.LATE" + Guid.NewGuid().ToString("N");
+            Assert.False(oLate.Init("127.0.0.1(1414)", sLate, "A", "B", "C"));
+            IBM.WMQ.MQQueueManager.Start(sLate); // the queue manager comes up: the same settings connect now
+            Assert.True(oLate.Init("127.0.0.1(1414)", sLate, "A", "B", "C"));
         }
 
         [Fact]
@@ -57,6 +61,9 @@ namespace Sequence.Tests
                 Assert.Equal("Calculation", oLoaded.FindStep("Join").sType);
                 Assert.Equal("Start>Name", oLoaded.FindStep("Join").GetInputValue("A"));
                 Assert.Equal("Join1", oLoaded.UnqueName("Join"));
+                FileSequence oNotOpen = new FileSequence("Child" + iChild, new System.Data.Odbc.OdbcConnection(oConnection.ConnectionString));
+                Assert.Empty(oNotOpen.oSteps);
+                Assert.NotEmpty(oNotOpen.sLastError); // the constructor's database error is kept for the caller
 
                 FileSequence oRun = new FileSequence("Parent" + iParent, oConnection);
                 string sHtml = oRun.Calculate();
@@ -70,14 +77,17 @@ namespace Sequence.Tests
         {
             string sDir = Path.Combine(Path.GetTempPath(), "seqxml" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(sDir);
-            File.WriteAllText(Path.Combine(sDir, "Get.xml"), "<Root><Step Name=\"Get\" Mode=\"Debug\" Type=\"QueryDef\" QueryName=\"Pkg.Get\"><Input Name=\"Id\" Value=\"7\"/><Output Name=\"Out\" Value=\"/Root/x\"/><Display Name=\"X\" Value=\"15\"/></Step></Root>");
+            File.WriteAllText(Path.Combine(sDir, "Get.xml"), "<Root><Step Name=\"Get\" Mode=\"Debug\" Type=\"QueryDef\" QueryName=\"Pkg.Get\"><Input Name=\"Id\" Value=\"7\"/><Output Name=\"Out\" Value=\"/Root/Pkg.Get/Row/Id/text()\"/><Display Name=\"X\" Value=\"15\"/></Step></Root>");
             CStep oStep = new CStep(Path.Combine(sDir, "Get.xml"), new FileSequence());
             Assert.Equal("QueryDef", oStep.sType);
             Assert.Equal("7", oStep.GetInputValue("Id"));
-            oStep.SetInputValue("Id", "8");
+            Assert.Equal("WebServices", Env.oIni.IniReadValue("Settings", "Communication")); // the run folder's settings: the query goes over SOAP
+            oStep.Calculate("", "");
+            Assert.Equal("7", oStep.lOutputs[0].sCalValue);
+            oStep.SetInputValue("Id", "8 & \"9\" <10>");
             oStep.Save();
             Assert.True(File.Exists(Path.Combine(sDir, "Get.bak")));
-            Assert.Equal("8", new CStep(Path.Combine(sDir, "Get.xml"), new FileSequence()).GetInputValue("Id"));
+            Assert.Equal("8 & \"9\" <10>", new CStep(Path.Combine(sDir, "Get.xml"), new FileSequence()).GetInputValue("Id"));
             Assert.Contains("Value=\"7\"", File.ReadAllText(Path.Combine(sDir, "Get.bak")));
         }
 
@@ -119,6 +129,7 @@ namespace Sequence.Tests
             CStep oMap = Env.Step(oSeq, null, 1, "Map", "Map").In("Key", "C>Copy").In("v", "mapped").Out("Value", "");
             CStep oChild = Env.Step(oSeq, null, 1, "Child", "ChildUpdateQueryDef", "Pkg.Child", "Add").In("Code", "C>Fixed").Out("XmlBody", "Benefit");
             CStep oFor = Env.Step(oSeq, null, 1, "List", "FOR LIST").In("File", sList).Out("Letter", "").Out("Number", "");
+            CStep oTin = Env.Step(oSeq, null, 1, "Tin", "Constants").In("Tin", "=GetUniqueTIN()");
 
             oConst.Calculate("", "");
             Assert.Equal("9", oConst.lOutputs[0].sCalValue);
@@ -138,6 +149,8 @@ namespace Sequence.Tests
             Assert.Equal("a", oFor.lOutputs[0].sCalValue);
             oFor.Calculate("", "");
             Assert.Equal("2", oFor.lOutputs[1].sCalValue);
+            oTin.Calculate("", "");
+            Assert.Matches("^3[0-9]{8}$", oTin.lInputs[0].sCalValue);
         }
 
         [Fact]
@@ -173,6 +186,11 @@ namespace Sequence.Tests
             oUpdate.Calculate("", "");
             Assert.Equal("2", oUpdate.sErrorCode);
             Assert.StartsWith("Cannot read the request", oUpdate.sErrorMessage);
+
+            CStep oSave = Env.Step(oSeq, null, 1, "Set", "UpdateAlisWebService", "SetPolicy", "Change").In("PolicyNo", "P5").Out("Saved", "/Root/SetPolicy/PolicyNo/text()");
+            oSave.CalculateSave("", "");
+            Assert.Contains("<MethodName>Update</MethodName>", oSave.sLastRunInXml);
+            Assert.Equal("P5", oSave.lOutputs[0].sCalValue);
         }
 
         [Fact]

@@ -195,6 +195,7 @@ namespace Sequence.Tests
         public void S3_properties_change_is_saved()
         {
             int iProcess = Demo();
+            Db("update T_API_QD_PROCESS_STEP_PARAMS set ID=ID+4 where PARAMS_TYPE='D' and STEP_ID=1 and PROCESS_ID=" + iProcess); // displays 5 to 8
             Ui.Run(() =>
             {
                 FrmSequence2 oFrm = Open(iProcess);
@@ -212,6 +213,7 @@ namespace Sequence.Tests
             });
             Assert.Equal("Renamed", Db("select NAME from T_API_QD_PROCESS_STEP where ID=1 and PROCESS_ID=" + iProcess));
             Assert.Equal("v", Db("select PARAMS_VALUE from T_API_QD_PROCESS_STEP_PARAMS where NAME='Extra' and PROCESS_ID=" + iProcess));
+            Assert.Equal("0", Db("select count(*) from (select ID from T_API_QD_PROCESS_STEP_PARAMS where STEP_ID=1 and PROCESS_ID=" + iProcess + " group by ID having count(*) > 1) d"));
         }
 
         [Fact]
@@ -272,6 +274,7 @@ namespace Sequence.Tests
         public void S8_reorder_renumbers_and_saves()
         {
             int iProcess = Demo();
+            Db("update T_API_QD_PROCESS_STEP set NAME='Get' where ID=3 and PROCESS_ID=" + iProcess); // the comment has the name of step 2
             Ui.Run(() =>
             {
                 FrmSequence2 oFrm = Open(iProcess);
@@ -288,7 +291,8 @@ namespace Sequence.Tests
                 Ui.Click(oFrm, "downToolStripMenuItem_Click");
                 Assert.Equal(new[] { (Convert.ToInt32(arrY[0]) + 5).ToString(), arrY[1] }, new[] { oGet.GetDisplayValue("Y", ""), oConst.GetDisplayValue("Y", "") });
             });
-            Assert.Equal("Get,Const,Note", Db("select string_agg(NAME, ',' order by ID) from T_API_QD_PROCESS_STEP where PROCESS_ID=" + iProcess));
+            Assert.Equal("Get,Const,Get", Db("select string_agg(NAME, ',' order by ID) from T_API_QD_PROCESS_STEP where PROCESS_ID=" + iProcess));
+            Assert.Equal("15", Db("select count(*) from T_API_QD_PROCESS_STEP_PARAMS where PROCESS_ID=" + iProcess));
             Assert.Equal("Const>Policy", Db("select PARAMS_VALUE from T_API_QD_PROCESS_STEP_PARAMS where PARAMS_TYPE='I' and STEP_ID=1 and PROCESS_ID=" + iProcess));
         }
 
@@ -321,7 +325,7 @@ namespace Sequence.Tests
         [Fact]
         public void S10_S11_export_and_clone()
         {
-            int iProcess = Demo("Exp");
+            int iProcess = Demo("O'Exp");
             string sDir = Path.Combine(Path.GetTempPath(), "export" + iProcess);
             Directory.CreateDirectory(sDir);
             Ui.Run(() =>
@@ -339,11 +343,11 @@ namespace Sequence.Tests
                 Ui.Click(oFrm, "exportToolStripMenuItem_Click");
                 Ui.Click(oFrm, "cloneToolStripMenuItem_Click");
             });
-            string sSql = File.ReadAllText(Path.Combine(sDir, "Exp" + iProcess + ".sql"));
+            string sSql = File.ReadAllText(Path.Combine(sDir, "O'Exp" + iProcess + ".sql"));
             Assert.StartsWith("delete from T_API_QD_PROCESS where ID=" + iProcess + ";", sSql);
-            Assert.Contains("insert into T_API_QD_PROCESS (ID,NAME) values(" + iProcess + ",'Exp" + iProcess + "' );", sSql);
+            Assert.Contains("insert into T_API_QD_PROCESS (ID,NAME) values(" + iProcess + ",'O''Exp" + iProcess + "' );", sSql);
             Assert.Contains("'Get',1 ,'GetPolicy'", sSql);
-            string sClone = Db("select ID from T_API_QD_PROCESS where NAME='Exp" + iProcess + "Clone'");
+            string sClone = Db("select ID from T_API_QD_PROCESS where NAME='O''Exp" + iProcess + "Clone'");
             Assert.Equal("3", Db("select count(*) from T_API_QD_PROCESS_STEP where PROCESS_ID=" + sClone));
         }
 

@@ -187,6 +187,8 @@ namespace Sequence.Tests
             Ui.Run(() =>
             {
                 FrmSequence2 oFrm = ProgramTests.Open(iProcess);
+                Ui.Click(oFrm, "sequenceResultsToolStripMenuItem_Click");
+                Assert.StartsWith("Select a step", ProgramTests.Messages(oFrm));
                 Select(oFrm, "usStep2");
                 Ui.Click(oFrm, "runStepToolStripMenuItem_Click");
                 Assert.Contains("    Found : P1", ProgramTests.Messages(oFrm));
@@ -236,6 +238,22 @@ namespace Sequence.Tests
                 Assert.Equal("True", Output(oFrm, "If"));
                 Assert.Equal("yes", Output(oFrm, "Taken"));
                 Assert.Equal("", Output(oFrm, "Skipped"));
+            });
+        }
+
+        [Fact]
+        public void Run_rules_step_ids_with_a_gap_all_run()
+        {
+            int iProcess = Store((q, c, p) =>
+            {
+                Env.Step(q, c, p, "First", "Constants").Out("X", "1");
+                Env.Step(q, c, p, "Last", "Constants").Out("X", "2").sId = "5"; // steps 2 to 4 were deleted
+            });
+            Ui.Run(() =>
+            {
+                FrmSequence2 oFrm = ProgramTests.Open(iProcess);
+                Run(oFrm);
+                Assert.Equal("2", Output(oFrm, "Last"));
             });
         }
 

@@ -32,8 +32,6 @@ namespace Sequence.Tests
             FrmSequence2 oFrm = ProgramTests.Open(iProcess);
             Assert.True(Enabled(oFrm, "sourceControlToolStripMenuItem"));
             Ui.Click(oFrm, "checkInToolStripMenuItem_Click");
-            Assert.Equal(FrmSequence2.eSourceControlState.CheckedOutByMe, State(oFrm));
-            Ui.Click(oFrm, "checkInToolStripMenuItem_Click");
             return oFrm;
         }
 
@@ -128,6 +126,21 @@ namespace Sequence.Tests
             Assert.Contains("second", oWiki.GetHistoryAtDate(sName, DateTime.Now.AddMinutes(1), ref sData));
             Assert.StartsWith("Admin\t" + DateTime.Now.ToString("yyyy/MM/dd"), sData);
             Assert.Equal("", oWiki.GetHistoryAtDate(sName, DateTime.Now.AddDays(-1), ref sData));
+            // a user whose clock is just past midnight: the revision's time reads 12:xx AM
+            int iOffset = (24 - DateTime.UtcNow.Hour) % 24;
+            if (iOffset > 14) iOffset -= 24;
+            string sTz = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", "Etc/GMT" + (iOffset > 0 ? "-" : "+") + Math.Abs(iOffset));
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                Assert.Contains("second", oWiki.GetHistoryAtDate(sName, DateTime.Now.AddMinutes(1), ref sData));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", sTz);
+                TimeZoneInfo.ClearCachedData();
+            }
 
             oWiki.Delete(sId);
             Assert.Null(oWiki.FindById(sId));

@@ -6,6 +6,7 @@ using System.Xml;
 using System.IO;
 using System.Data.Common;
 using System.Data;
+using System.Security;
 using Ini;
 
 using AlisV6MQ;
@@ -71,6 +72,7 @@ namespace CSequence
         {
             bCalculated = false;
             m_FileSequence = oFileSequence;
+            oIniFile = new IniFile(sIniFilePath);
 
             //
             // File Settings
@@ -183,8 +185,10 @@ namespace CSequence
                 oIniFile = new IniFile(sIniFilePath);
                 bCalculated = false;
             }
-            catch
+            catch (Exception e)
             { 
+                sErrorMessage = e.Message;
+                throw;
             }
         }
         //
@@ -337,14 +341,14 @@ namespace CSequence
             string s = "";
 
             s = "<Root>\r\n";
-            s = s + " <Step Name=\"" + sName + "\" Mode=\"" + sMode + "\" Type=\"" + sType + "\" QueryName=\"" + sQueryName + "\">\r\n";
+            s = s + " <Step Name=\"" + SecurityElement.Escape(sName) + "\" Mode=\"" + SecurityElement.Escape(sMode) + "\" Type=\"" + SecurityElement.Escape(sType) + "\" QueryName=\"" + SecurityElement.Escape(sQueryName) + "\">\r\n";
             s = s + "  ";
             foreach (CInput oValue in lInputs)
-                s = s + "   <Input Name=\"" + oValue.sName + "\" Value=\"" + oValue.sValue + "\"></Input>\r\n";
+                s = s + "   <Input Name=\"" + SecurityElement.Escape(oValue.sName) + "\" Value=\"" + SecurityElement.Escape(oValue.sValue) + "\"></Input>\r\n";
             foreach (COutput oValue in lOutputs)
-                s = s + "   <Output Name=\"" + oValue.sName + "\" Value=\"" + oValue.sValue + "\"></Output>\r\n";
+                s = s + "   <Output Name=\"" + SecurityElement.Escape(oValue.sName) + "\" Value=\"" + SecurityElement.Escape(oValue.sValue) + "\"></Output>\r\n";
             foreach (CDisplay oValue in lDisplay)
-                s = s + "   <Display Name=\"" + oValue.sName + "\" Value=\"" + oValue.sValue + "\"></Display>\r\n";
+                s = s + "   <Display Name=\"" + SecurityElement.Escape(oValue.sName) + "\" Value=\"" + SecurityElement.Escape(oValue.sValue) + "\"></Display>\r\n";
             s = s + " </Step>\r\n";
             s = s + "</Root>\r\n";
 
@@ -702,9 +706,10 @@ namespace CSequence
                             oTempOutput.sCalValue = node.Value;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                
+                    sErrorCode = "2";
+                    sErrorMessage = ex.Message;
                 }
                 bCalculated = true;
             }
@@ -1209,16 +1214,20 @@ namespace CSequence
                 try
                 {
                     ForList.Clear();
-                    StreamReader f = new StreamReader(lInputs[0].sValue);
-                    String sLine;
-                    while ((sLine = f.ReadLine()) != null)
+                    using (StreamReader f = new StreamReader(lInputs[0].sValue))
                     {
-                        if (sLine.Length > 1)
-                            ForList.Add(sLine);
+                        String sLine;
+                        while ((sLine = f.ReadLine()) != null)
+                        {
+                            if (sLine.Length > 1)
+                                ForList.Add(sLine);
+                        }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    sErrorCode = "2";
+                    sErrorMessage = ex.Message;
                 }
             }
 
@@ -1328,6 +1337,7 @@ namespace CSequence
             bool bRet = false;
 
             FileSequence oFileSequence = new FileSequence(sQueryName, m_connection);
+            m_FileSequence.sLastError += oFileSequence.sLastError;
             if (oFileSequence.oSteps.Count() > 0)
             {
                 CStep oFirstSequence = oFileSequence.oSteps[0];
@@ -1372,7 +1382,7 @@ namespace CSequence
         private String CallFunction(String sName)
         {
             String sRet = "";
-            String sTrueName = sName.Replace("=", "");
+            String sTrueName = sName.Replace("=", "").Replace("(", "").Replace(")", "");
             sName = sName.Replace("(", "");
             sName = sName.Replace(")", "");
 
@@ -1442,7 +1452,7 @@ namespace CSequence
                     CalculateAlisWebService(sInFilename, sOutFilename);
                     break;
                 case "UpdateAlisWebService":
-                    CalculateAlisWebService(sInFilename, sOutFilename);
+                    CalculateUpdateAlisWebService(sInFilename, sOutFilename);
                     break;
                 case "UpdateQueryDef":
                     CalculateUpdateQueryDef(sInFilename, sOutFilename);

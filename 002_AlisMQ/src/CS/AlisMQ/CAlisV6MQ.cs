@@ -17,15 +17,18 @@ namespace CAlisV6MQ
         private string m_sRequest;
         private string m_sResponse;
 
-        public void Init(string sServer, string sManager, string sRequest, string sResponse, string sChannel)
+        public bool Init(string sServer, string sManager, string sRequest, string sResponse, string sChannel)
         {
-            if (!(sServer == m_sServer && sManager == m_sManager && sRequest == m_sRequest && sResponse == m_sResponse && sChannel == m_sChannel))
+            if (mqQMgr == null || !(sServer == m_sServer && sManager == m_sManager && sRequest == m_sRequest && sResponse == m_sResponse && sChannel == m_sChannel))
             {
                 m_sServer = sServer;
                 m_sManager = sManager;
                 m_sRequest = sRequest;
                 m_sResponse = sResponse;
                 m_sChannel = sChannel;
+                if (mqQMgr != null)
+                    mqQMgr.Disconnect();
+                mqQMgr = null;
                 try
                 {
                     mqQMgr = new MQQueueManager(m_sManager, m_sChannel, m_sServer);
@@ -35,6 +38,7 @@ namespace CAlisV6MQ
                     Console.WriteLine(ex.ToString()); ;
                 }
             }
+            return mqQMgr != null;
         }
 
         public String SendAndGetMessage(String sSend)
@@ -51,8 +55,14 @@ namespace CAlisV6MQ
             requestMessage.GroupId = ConvertToBinary("54657374");
 
 
-            requestQueue.Put(requestMessage);
-            requestQueue.Close();
+            try
+            {
+                requestQueue.Put(requestMessage);
+            }
+            finally
+            {
+                requestQueue.Close();
+            }
 
             MQQueue responseQueue = mqQMgr.AccessQueue(m_sResponse, MQC.MQOO_INPUT_SHARED + MQC.MQOO_FAIL_IF_QUIESCING);
             MQGetMessageOptions options = new MQGetMessageOptions();

@@ -68,13 +68,15 @@ namespace CSequence
         {
             m_connection = oConnection;
             dStart = DateTime.Now;
+            DbCommand cmd = null;
+            DbDataReader odr = null;
             try
             {
                 string sQuery = "select * from t_api_qd_process where name ='" + (sProcessName ?? "").Replace("'", "''") + "'";
-                DbCommand cmd = GetConntion().CreateCommand();
+                cmd = GetConntion().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
-                DbDataReader odr = cmd.ExecuteReader();
+                odr = cmd.ExecuteReader();
                 if (odr.Read())
                 {
                     if (odr["ID"].ToString().Length > 0)
@@ -89,7 +91,13 @@ namespace CSequence
             }
             catch (Exception e)
             {
+                sLastError += e.Message + "\r\n"; // no handler can be attached yet
                 if (m_errorRaised != null) m_errorRaised(this, e.Message);
+            }
+            finally
+            {
+                if (odr != null) odr.Close();
+                if (cmd != null) cmd.Dispose();
             }
         }
 
@@ -151,12 +159,14 @@ namespace CSequence
         private void AddParams(CStep oStep)
         {
             string sQuery = "select * from T_API_QD_PROCESS_STEP_PARAMS where process_id=" + oStep.sProcessId + " and STEP_ID=" + oStep.sId;
+            DbCommand cmd = null;
+            DbDataReader odr = null;
             try
             {
-                DbCommand cmd = GetConntion().CreateCommand();
+                cmd = GetConntion().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
-                DbDataReader odr = cmd.ExecuteReader();
+                odr = cmd.ExecuteReader();
                 while (odr.Read())
                 {
                     string sName = odr["NAME"].ToString();
@@ -195,7 +205,13 @@ namespace CSequence
             }
             catch (Exception e)
             {
+                sLastError += e.Message + " (" + sQuery + ")\r\n";
                 if (m_errorRaised != null) m_errorRaised(this, e.Message + " (" + sQuery + ")");
+            }
+            finally
+            {
+                if (odr != null) odr.Close();
+                if (cmd != null) cmd.Dispose();
             }
         }
 
@@ -263,12 +279,14 @@ namespace CSequence
             "where t_api_qd_process.id = " + this.m_iId.ToString() + " " + 
             "order by t_api_qd_process_step.ID";
 
+            DbCommand cmd = null;
+            DbDataReader odr = null;
             try
             {
-                DbCommand cmd = GetConntion().CreateCommand();
+                cmd = GetConntion().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
-                DbDataReader odr = cmd.ExecuteReader();
+                odr = cmd.ExecuteReader();
                 while (odr.Read())
                 {
                     if (odr["ID"].ToString().Length > 0)
@@ -286,7 +304,13 @@ namespace CSequence
             }
             catch (Exception e)
             {
+                sLastError += e.Message + " (" + sQuery + ")\r\n";
                 if (m_errorRaised != null) m_errorRaised(this, e.Message + " (" + sQuery + ")");
+            }
+            finally
+            {
+                if (odr != null) odr.Close();
+                if (cmd != null) cmd.Dispose();
             }
         }
 
