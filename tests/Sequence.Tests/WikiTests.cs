@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows.Forms;
 using CSequence;
 using Xunit;
@@ -33,6 +36,47 @@ namespace Sequence.Tests
             Assert.True(Enabled(oFrm, "sourceControlToolStripMenuItem"));
             Ui.Click(oFrm, "checkInToolStripMenuItem_Click");
             return oFrm;
+        }
+
+        private static bool m_bFailStatusRead;
+
+        // The wiki behind a forwarder that answers 503 to a read of the status page <sLibrary> once m_bFailStatusRead is set
+        private static string FlakyWiki(string sLibrary)
+        {
+            TcpListener oFree = new TcpListener(IPAddress.Loopback, 0);
+            oFree.Start();
+            string sUrl = "http://127.0.0.1:" + ((IPEndPoint)oFree.LocalEndpoint).Port + "/";
+            oFree.Stop();
+            HttpListener oListener = new HttpListener();
+            oListener.Prefixes.Add(sUrl);
+            oListener.Start();
+            CookieContainer oCookies = new CookieContainer();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext oContext = oListener.GetContext();
+                    if (oContext.Request.Url.Query.EndsWith("titles=" + sLibrary) && m_bFailStatusRead)
+                    {
+                        m_bFailStatusRead = false;
+                        oContext.Response.StatusCode = 503;
+                    }
+                    else
+                    {
+                        HttpWebRequest oRequest = (HttpWebRequest)WebRequest.Create(Env.oIni.IniReadValue("Wiki", "Path").TrimEnd('/') + oContext.Request.Url.PathAndQuery);
+                        oRequest.Method = oContext.Request.HttpMethod;
+                        oRequest.CookieContainer = oCookies;
+                        if (oContext.Request.HasEntityBody)
+                        {
+                            oRequest.ContentType = oContext.Request.ContentType;
+                            using (Stream oBody = oRequest.GetRequestStream()) oContext.Request.InputStream.CopyTo(oBody);
+                        }
+                        using (WebResponse oResponse = oRequest.GetResponse()) oResponse.GetResponseStream().CopyTo(oContext.Response.OutputStream);
+                    }
+                    oContext.Response.Close();
+                }
+            }) { IsBackground = true }.Start();
+            return sUrl;
         }
 
         [Fact]
@@ -144,6 +188,18 @@ namespace Sequence.Tests
 
             oWiki.Delete(sId);
             Assert.Null(oWiki.FindById(sId));
+
+            // the status page cannot be read once (a network hiccup): the check-in that follows keeps its records
+            string sLibrary = "Flaky" + Env.NewProcessId();
+            CWikiSourceControl oFlaky = new CWikiSourceControl();
+            Assert.True(oFlaky.Connect(FlakyWiki(sLibrary), "Admin", Env.oIni.IniReadValue("Wiki", "Password"), sLibrary), oFlaky.sLastError);
+            oFlaky.Add(sName, sId, "first", "Admin");
+            m_bFailStatusRead = true;
+            oFlaky.CheckIn(sName + "B", "1" + sId, "other", "Admin");
+            Assert.NotEqual("", oFlaky.sLastError);
+            CWikiSourceControl oDirect = new CWikiSourceControl();
+            oDirect.Connect(Env.oIni.IniReadValue("Wiki", "Path"), "Admin", Env.oIni.IniReadValue("Wiki", "Password"), sLibrary);
+            Assert.Equal("Admin", oDirect.FindById(sId)?.sCheckedOutTo);
 
             CWikiSourceControl oWrong = new CWikiSourceControl();
             Assert.False(oWrong.Connect(Env.oIni.IniReadValue("Wiki", "Path"), "Admin", "wrong password", "Sequence"));
