@@ -64,6 +64,10 @@ namespace Sequence.Tests
                 FileSequence oNotOpen = new FileSequence("Child" + iChild, new System.Data.Odbc.OdbcConnection(oConnection.ConnectionString));
                 Assert.Empty(oNotOpen.oSteps);
                 Assert.NotEmpty(oNotOpen.sLastError); // the constructor's database error is kept for the caller
+                FileSequence oLoad = new FileSequence(new System.Data.Odbc.OdbcConnection(oConnection.ConnectionString));
+                oLoad.m_iId = iChild;
+                oLoad.Load();
+                Assert.NotEmpty(oLoad.sLastError); // and Load's, with no handler attached
 
                 FileSequence oRun = new FileSequence("Parent" + iParent, oConnection);
                 string sHtml = oRun.Calculate();

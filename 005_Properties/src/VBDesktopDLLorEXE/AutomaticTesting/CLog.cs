@@ -49,6 +49,7 @@ namespace Sequence
             WriteMessage("Started (RunNum:" + m_iRunNum.ToString() + ") at " + DateTime.Now.ToString());
             m_iInc = 0;
             m_sFolder = m_oIni.IniReadValue("Settings", @"LogFolder", @"C:\Zalvetra\Sequence\Logs\");
+            if (!m_sFolder.EndsWith(@"\") && !m_sFolder.EndsWith("/")) m_sFolder += Path.DirectorySeparatorChar; // the file names are added to it
             if (!Directory.Exists(m_sFolder))
             {
                 Directory.CreateDirectory(m_sFolder);
