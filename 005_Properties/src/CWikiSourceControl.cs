@@ -135,7 +135,6 @@ namespace CSequence
                         new Type[] { typeof(string) }, null);
                     oMethodSave.Invoke(oPage, new Object[] { sUpdate });
 
-                    this.GetSCStatus();
                     CSCStatus oStatus = new CSCStatus();
                     oStatus.sName = sName;
                     oStatus.sRowTypeId = sId;

@@ -546,9 +546,10 @@ order by t_api_qd_process_step_params.id";
             GetInputs(arrInputs);
             if (oFileSequence.oSteps.Count > 0) {
                 oFileSequence.iCurrentStep = 1;
+                int iLastId = oFileSequence.oSteps.Max(element => Convert.ToInt32(element.sId));
                 bool bFinished = false;
                 while (!bFinished) {
-                    if (oFileSequence.iCurrentStep <= oFileSequence.oSteps.Max(element => Convert.ToInt32(element.sId))) {
+                    if (oFileSequence.iCurrentStep <= iLastId) {
                         CStep oStep = oFileSequence.oSteps.Find(element => element.sId == oFileSequence.iCurrentStep.ToString());
                         if (oStep != null) {
                             string sControlName = oStep.GetControlName();
