@@ -36,7 +36,7 @@ start_database() {
   fi
   su postgres -c "$bin/pg_ctl -D '$PGDIR' -o '-p $PGPORT -k /tmp -c listen_addresses=127.0.0.1' -l '$PGDIR/pg.log' -w start" >/dev/null || return 1
   [ -z "$fresh" ] || { LC_ALL=C psql -h 127.0.0.1 -p $PGPORT -U postgres -q -c "create database sequence" &&
-    LC_ALL=C psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/005_Properties/src/Schema.sql"; }
+    LC_ALL=C psql -h 127.0.0.1 -p $PGPORT -U postgres -q -d sequence -f "$ROOT/src/Sequence/Schema.sql"; }
 }
 
 start_alis() {
@@ -65,9 +65,9 @@ start_wiki() {
 # The run folder: the settings file where the code looks for it (C:\Zalvetra\Sequence\Sequence.ini under MONO_IOMAP)
 make_run_folder() {
   mkdir -p "$RUN/C:/Zalvetra/Sequence" "$RUN/C:/Temp" "$RUN/Logs" "$RUN/Temp" "$RUN/Backup"
-  cp "$ROOT/005_Properties/src/Sequence.ini" "$RUN/C:/Zalvetra/Sequence/Sequence.ini"
+  cp "$ROOT/src/Sequence/Sequence.ini" "$RUN/C:/Zalvetra/Sequence/Sequence.ini"
   sed -i "s|^LogFolder=.*|LogFolder=$RUN/Logs/|" "$RUN/C:/Zalvetra/Sequence/Sequence.ini" # the run log's In/Out links hold this folder
-  cp "$ROOT/005_Properties/src/bin/Debug/net48/DotNetWikiBot.dll" "$RUN/" # CWikiSourceControl loads it from the working folder
+  cp "$ROOT/src/Sequence/bin/Debug/net48/DotNetWikiBot.dll" "$RUN/" # CWikiSourceControl loads it from the working folder
 }
 
 stop_services() {

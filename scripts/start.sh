@@ -7,5 +7,5 @@ trap stop_services EXIT
 start_all || { echo "setup failed"; exit 1; }
 [ -n "$KEEP_INI" ] && echo "$KEEP_INI" > "$RUN/C:/Zalvetra/Sequence/Sequence.ini"
 cd "$RUN" || exit 1
-EXE=$ROOT/005_Properties/src/bin/Debug/net48/Sequence.exe
+EXE=$ROOT/src/Sequence/bin/Debug/net48/Sequence.exe
 if [ -n "$DISPLAY" ]; then mono "$EXE" "$@"; else xvfb-run -a -s "-screen 0 1280x1024x24" mono "$EXE" "$@"; fi

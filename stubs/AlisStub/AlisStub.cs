@@ -1,5 +1,5 @@
 // Stand-in for the ALIS host system, which cannot be had here. It answers the requests that CStep builds:
-// over SOAP (the service of 001_part/src/ServiceReference1.cs: putAndGetMessage, putMessage, testWebService)
+// over SOAP (the service of src/CSequence/CAlisV6Soap/ServiceReference1/Reference.cs: putAndGetMessage, putMessage, testWebService)
 // on the loopback URL given at start, and over MQ (it starts the named queue manager of the IBM.WMQ stand-in
 // and answers each message of the request queue on the response queue with the request's ids).
 // Usage: AlisStub.exe <url> <queue manager> <request queue> <response queue>

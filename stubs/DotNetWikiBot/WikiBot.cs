@@ -1,5 +1,5 @@
 // Stand-in for DotNetWikiBot.dll, which no registry reachable here serves: the members that
-// 005_Properties/src/CWikiSourceControl.cs calls by reflection, doing their work against the MediaWiki Action API.
+// src/CSequence/CWikiSourceControl.cs calls by reflection, doing their work against the MediaWiki Action API.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
 // Stand-in for IBM MQ's .NET client (namespace IBM.WMQ, amqmdnet.dll), which no registry reachable here serves.
-// Only the members that 002_AlisMQ/src/CAlisV6MQ.cs and the ALIS stand-in call. A queue manager is a folder
+// Only the members that src/CSequence/AlisV6MQ/CAlisV6MQ.cs and the ALIS stand-in call. A queue manager is a folder
 // under MQSTUB_ROOT (default: <temp>/mqstub) that the process which started it marks as running; each queue
 // is a sub-folder with one file a message, so that two processes on this machine share the queues.
 using System;
