@@ -11,7 +11,7 @@ namespace Sequence.Tests
     public class LibraryTests
     {
         [Fact]
-        public void L1_MQ_sends_and_gets_through_the_queue_manager()
+        public void MQ_sends_and_gets_through_the_queue_manager()
         {
             IniFile oIni = Env.oIni;
             AlisV6MQ.CAlisV6MQ oMQ = new AlisV6MQ.CAlisV6MQ();
@@ -28,7 +28,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L2_Soap_sends_and_gets_from_the_url_given()
+        public void Soap_sends_and_gets_from_the_url_given()
         {
             string sUrl = Env.oIni.IniReadValue("WebServices", "URL");
             string sReply = new AlisV6Soap.CAlisV6Soap(sUrl).SendAndGetMessage(Env.QueryDefXml("Q1", "<A>x&amp;y</A>"));
@@ -42,7 +42,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L3_FileSequence_loads_by_name_and_runs_another_process()
+        public void FileSequence_loads_by_name_and_runs_another_process()
         {
             using (DbConnection oConnection = Env.Open())
             {
@@ -77,7 +77,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L4_step_from_xml_file_saved_back_with_bak()
+        public void Step_from_xml_file_saved_back_with_bak()
         {
             string sDir = Path.Combine(Path.GetTempPath(), "seqxml" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(sDir);
@@ -96,7 +96,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L4_step_sql_runs_and_reads_back_and_copies()
+        public void Step_sql_runs_and_reads_back_and_copies()
         {
             using (DbConnection oConnection = Env.Open())
             {
@@ -122,7 +122,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L4_calculate_each_local_step_type()
+        public void Calculate_each_local_step_type()
         {
             string sList = Path.Combine(Path.GetTempPath(), "forlist" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(sList, "a\t1\nb\t2\n");
@@ -158,7 +158,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L4_querydef_over_soap_and_update_over_mq()
+        public void Querydef_over_soap_and_update_over_mq()
         {
             IniFile oIni = Env.oIni;
             FileSequence oSeq = new FileSequence();
@@ -183,7 +183,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L4_update_reply_with_return_code_2_sets_the_error()
+        public void Update_reply_with_return_code_2_sets_the_error()
         {
             FileSequence oSeq = new FileSequence();
             CStep oUpdate = Env.Step(oSeq, null, 1, "Bad", "UpdateAlisWebService", "SetPolicy", "Change").In("Bad Name", "x");
@@ -198,7 +198,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L5_ini_file_round_trip()
+        public void Ini_file_round_trip()
         {
             string sPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".ini");
             IniFile oIni = new IniFile(sPath);
@@ -215,7 +215,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void L5_converted_oracle_sql_runs_on_postgresql()
+        public void Converted_oracle_sql_runs_on_postgresql()
         {
             using (DbConnection oConnection = Env.Open())
             {

@@ -76,7 +76,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void P1_start_connects_to_the_database()
+        public void Start_connects_to_the_database()
         {
             Ui.Run(() =>
             {
@@ -87,7 +87,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void P2_open_by_name_from_the_file_menu()
+        public void Open_by_name_from_the_file_menu()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -101,7 +101,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void P2_command_line_opens_sets_the_input_and_runs()
+        public void Command_line_opens_sets_the_input_and_runs()
         {
             int iProcess;
             using (DbConnection oConnection = Env.Open())
@@ -124,7 +124,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void P3_new_process_saved()
+        public void New_process_saved()
         {
             string sName = "New" + Env.NewProcessId();
             string sId = "";
@@ -144,7 +144,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S1_display_boxes_comment_lines_and_values()
+        public void Display_boxes_comment_lines_and_values()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -174,7 +174,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S2_each_new_step_item_inserts_its_steps()
+        public void Each_new_step_item_inserts_its_steps()
         {
             int iProcess = Env.NewProcessId();
             Db("insert into T_API_QD_PROCESS (ID,NAME) values (" + iProcess + ",'Empty" + iProcess + "')");
@@ -192,7 +192,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S3_properties_change_is_saved()
+        public void Properties_change_is_saved()
         {
             int iProcess = Demo();
             Db("update T_API_QD_PROCESS_STEP_PARAMS set ID=ID+4 where PARAMS_TYPE='D' and STEP_ID=1 and PROCESS_ID=" + iProcess); // displays 5 to 8
@@ -217,7 +217,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S4_S5_move_size_and_save()
+        public void Move_size_and_save()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -240,7 +240,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S6_delete_a_step_and_select_a_step_first()
+        public void Delete_a_step_and_select_a_step_first()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -256,7 +256,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S7_copy_then_paste_a_step()
+        public void Copy_then_paste_a_step()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -271,7 +271,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S8_reorder_renumbers_and_saves()
+        public void Reorder_renumbers_and_saves()
         {
             int iProcess = Demo();
             Db("update T_API_QD_PROCESS_STEP set NAME='Get' where ID=3 and PROCESS_ID=" + iProcess); // the comment has the name of step 2
@@ -297,7 +297,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S9_import_request_files_dropped_on_the_panel()
+        public void Import_request_files_dropped_on_the_panel()
         {
             int iProcess = Demo();
             string sDir = Path.Combine(Path.GetTempPath(), "import" + iProcess);
@@ -323,7 +323,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S10_S11_export_and_clone()
+        public void Export_and_clone()
         {
             int iProcess = Demo("O'Exp");
             string sDir = Path.Combine(Path.GetTempPath(), "export" + iProcess);
@@ -352,7 +352,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S12_refresh_and_clear()
+        public void Refresh_and_clear()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -368,7 +368,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S16_open_process_of_a_querydef_process_step()
+        public void Open_process_of_a_querydef_process_step()
         {
             int iChild = Demo("Child");
             int iProcess = Env.NewProcessId();
@@ -388,7 +388,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S17_S18_comment_text_saved_and_auto_backup_on_close()
+        public void Comment_text_saved_and_auto_backup_on_close()
         {
             int iProcess = Demo();
             Ui.Run(() =>
@@ -404,7 +404,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S19_message_box_menu()
+        public void Message_box_menu()
         {
             int iProcess = Demo();
             Ui.Run(() =>

@@ -51,7 +51,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S13_run_over_soap_covers_every_step_type()
+        public void Run_over_soap_covers_every_step_type()
         {
             string sList = Path.Combine(Path.GetTempPath(), "list" + Guid.NewGuid().ToString("N") + ".txt");
             File.WriteAllText(sList, "a\t1\nb\t2\n");
@@ -112,7 +112,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S13_run_over_mq_and_with_the_queue_manager_down()
+        public void Run_over_mq_and_with_the_queue_manager_down()
         {
             int iProcess = Store((q, c, p) =>
             {
@@ -162,7 +162,7 @@ namespace Sequence.Tests
         private static System.Collections.Generic.List<CStep> Steps(FrmSequence2 oFrm) { return ProgramTests.Steps(oFrm); }
 
         [Fact]
-        public void S13_cancel_stops_a_run()
+        public void Cancel_stops_a_run()
         {
             int iProcess = Store((q, c, p) =>
             {
@@ -181,7 +181,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void S14_run_step_show_xml_and_show_results()
+        public void Run_step_show_xml_and_show_results()
         {
             int iProcess = ProgramTests.Demo();
             Ui.Run(() =>

@@ -80,7 +80,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void W1_W2_check_in_puts_the_sql_on_the_page_and_marks_the_status()
+        public void Check_in_puts_the_sql_on_the_page_and_marks_the_status()
         {
             Ui.Run(() =>
             {
@@ -101,7 +101,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void W3_check_out_when_equal_then_already_mine()
+        public void Check_out_when_equal_then_already_mine()
         {
             Ui.Run(() =>
             {
@@ -115,7 +115,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void W3_W4_master_loaded_when_different()
+        public void Check_out_and_update_load_the_master_when_different()
         {
             Ui.Run(() =>
             {
@@ -135,7 +135,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void W5_compare_writes_master_and_local()
+        public void Compare_writes_master_and_local()
         {
             Ui.Run(() =>
             {
@@ -148,7 +148,7 @@ namespace Sequence.Tests
         }
 
         [Fact]
-        public void W7_the_source_control_calls()
+        public void Source_control_public_calls()
         {
             CWikiSourceControl oWiki = Wiki();
             string sName = "Api" + Env.NewProcessId(), sId = Env.NewProcessId().ToString();
