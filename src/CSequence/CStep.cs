@@ -220,7 +220,7 @@ namespace CSequence
                 DbCommand command = m_connection.CreateCommand();
                 command.CommandText = sSql;
                 command.CommandType = CommandType.Text;
-                int j = command.ExecuteNonQuery();
+                command.ExecuteNonQuery();
                 command.Dispose();
             }
             catch (Exception a)
@@ -906,7 +906,7 @@ namespace CSequence
             bool bRet = false;
             dtStart = System.DateTime.Now;
 
-            CStep oNextIfElsePos = null;
+            CStep oForStep = null;
 
             foreach (CInput oValue in lInputs)
             {
@@ -1014,9 +1014,8 @@ namespace CSequence
                     if (lOutputs.Count() > 0)
                     {
                         lOutputs[0].sCalValue = "<" + lOutputs[0].sValue + " Mode=\"" + this.sMode + "\" Name=\"" + sQueryName + "\" id=\"0\">\r\n";
-                        foreach (CInput oInput in lInputs)
+                        foreach (CInput oValue in lInputs)
                         {
-                            CInput oValue = oInput;
                             if (oValue.sValue == "Null")
                                 lOutputs[0].sCalValue = lOutputs[0].sCalValue + "<" + oValue.sName + " xsi:nil=\"true\"/>\r\n";
                             else
@@ -1044,12 +1043,12 @@ namespace CSequence
                     break;
                 case "END FOR":
                     m_FileSequence.iForCount++;
-                    oNextIfElsePos = m_FileSequence.oSteps.Find(element => element.sId == m_FileSequence.sForStart);
-                    if (oNextIfElsePos != null)
+                    oForStep = m_FileSequence.oSteps.Find(element => element.sId == m_FileSequence.sForStart);
+                    if (oForStep != null)
                     {
-                        if (oNextIfElsePos.lInputs.Count() > 0)
+                        if (oForStep.lInputs.Count() > 0)
                         {
-                            if (m_FileSequence.iForCount <= Convert.ToInt16(oNextIfElsePos.lInputs[0].sValue))
+                            if (m_FileSequence.iForCount <= Convert.ToInt16(oForStep.lInputs[0].sValue))
                                 m_FileSequence.iCurrentStep = Convert.ToInt16(m_FileSequence.sForStart);
                             else
                                 m_FileSequence.iForCount = 0;
@@ -1061,10 +1060,10 @@ namespace CSequence
                     CalculateForList();
                     break;
                 case "END FOR LIST":
-                    oNextIfElsePos = m_FileSequence.oSteps.Find(element => element.sId == m_FileSequence.sForStart);
-                    if (oNextIfElsePos != null)
+                    oForStep = m_FileSequence.oSteps.Find(element => element.sId == m_FileSequence.sForStart);
+                    if (oForStep != null)
                     { 
-                        if (oNextIfElsePos.m_iLoopCount < oNextIfElsePos.ForList.Count)
+                        if (oForStep.m_iLoopCount < oForStep.ForList.Count)
                            m_FileSequence.iCurrentStep = Convert.ToInt16(m_FileSequence.sForStart) - 1;
                         bCalculated = true;
                     }

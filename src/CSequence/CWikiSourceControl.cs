@@ -115,12 +115,6 @@ namespace CSequence
                     string sUpdate = "===" + sName + "===\n";
                     sUpdate += "<Pre>\n" + sText + "\n</Pre>";
 
-                    string s1 = oText.Replace("\r\n", "");
-                    s1 = s1.Replace("\n", "");
-
-                    string s2 = sUpdate.Replace("\r\n", "");
-                    s2 = s2.Replace("\n", "");
-
                     this.GetSCStatus();
                     CSCStatus oItem = listCSCStatus.Find(item => item.sRowTypeId == sId);
                     if (oItem != null )
@@ -313,7 +307,7 @@ namespace CSequence
                  try 
                  {
                     olastPg = oPg;
-                    oPg = (Object)ePropertyInfo.GetValue(oPage, new Object[] { nGetId });
+                    oPg = ePropertyInfo.GetValue(oPage, new Object[] { nGetId });
                     nGetId++;
                     if (oPg == null)
                     {
@@ -384,8 +378,8 @@ namespace CSequence
                 PropertyInfo ePropertyInfo = oPage.GetType().GetProperty("Item", Paramstypes);
                     try
                     {
-                        oPg = (Object)ePropertyInfo.GetValue(oPage, new Object[] { 0 });
-                        olastPg = (Object)ePropertyInfo.GetValue(oPage, new Object[] { 1 });
+                        oPg = ePropertyInfo.GetValue(oPage, new Object[] { 0 });
+                        olastPg = ePropertyInfo.GetValue(oPage, new Object[] { 1 });
                     }
                     catch
                     {
@@ -393,11 +387,11 @@ namespace CSequence
                     if (oPg != null)
                         sName1 = oPg.GetType().GetField("lastUser").GetValue(oPg).ToString();
                     if (olastPg !=null)
-                        sName2 = (string)olastPg.GetType().GetField("lastUser").GetValue(olastPg).ToString();
+                        sName2 = olastPg.GetType().GetField("lastUser").GetValue(olastPg).ToString();
                     if (oPg != null)
                         sDate1 = oPg.GetType().GetField("timestamp").GetValue(oPg).ToString();
                     if (olastPg != null)
-                        sDate2 = (string)olastPg.GetType().GetField("timestamp").GetValue(olastPg).ToString();
+                        sDate2 = olastPg.GetType().GetField("timestamp").GetValue(olastPg).ToString();
                      if (oPg != null)
                         nLength1 = oPg.GetType().GetField("text").GetValue(oPg).ToString().Length;
                     if (olastPg != null)

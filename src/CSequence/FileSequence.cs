@@ -59,7 +59,7 @@ namespace CSequence
             dStart = DateTime.Now;
         }
 
-        private System.Data.Common.DbConnection GetConntion()
+        private System.Data.Common.DbConnection GetConnection()
         {
             return this.m_connection;
         }
@@ -73,7 +73,7 @@ namespace CSequence
             try
             {
                 string sQuery = "select * from t_api_qd_process where name ='" + (sProcessName ?? "").Replace("'", "''") + "'";
-                cmd = GetConntion().CreateCommand();
+                cmd = GetConnection().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
                 odr = cmd.ExecuteReader();
@@ -151,7 +151,6 @@ namespace CSequence
         {
             get { return m_sStartFile; }
             set {
-                CStep objStep = new CStep();
                 m_sStartFile = value; }
             
         }
@@ -163,7 +162,7 @@ namespace CSequence
             DbDataReader odr = null;
             try
             {
-                cmd = GetConntion().CreateCommand();
+                cmd = GetConnection().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
                 odr = cmd.ExecuteReader();
@@ -283,7 +282,7 @@ namespace CSequence
             DbDataReader odr = null;
             try
             {
-                cmd = GetConntion().CreateCommand();
+                cmd = GetConnection().CreateCommand();
                 cmd.CommandText = sQuery;
                 cmd.CommandType = System.Data.CommandType.Text;
                 odr = cmd.ExecuteReader();

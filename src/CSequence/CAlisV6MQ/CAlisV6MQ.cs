@@ -35,7 +35,7 @@ namespace CAlisV6MQ
                 }
                 catch (MQException ex)
                 {
-                    Console.WriteLine(ex.ToString()); ;
+                    Console.WriteLine(ex.ToString());
                 }
             }
             return mqQMgr != null;
@@ -44,10 +44,10 @@ namespace CAlisV6MQ
         public String SendAndGetMessage(String sSend)
         {
             String sRet = "";
-            requestQueue = mqQMgr.AccessQueue((m_sRequest), (MQC.MQOO_OUTPUT + MQC.MQOO_FAIL_IF_QUIESCING)); 
+            requestQueue = mqQMgr.AccessQueue(m_sRequest, MQC.MQOO_OUTPUT + MQC.MQOO_FAIL_IF_QUIESCING); 
 
             requestMessage = new MQMessage();
-            requestMessage.Format = "MQSTR   ";
+            requestMessage.Format = MQC.MQFMT_STRING;
             requestMessage.MessageId = MQC.MQMI_NONE;
             requestMessage.CharacterSet = 437;
             requestMessage.WriteString(sSend);
