@@ -20,7 +20,7 @@ namespace Sequence {
         private string m_sPath;
         private string m_sId;
         private FileSequence oFileSequence = new FileSequence();
-        private bool bSCbConnected = false;
+        private bool bSCConnected = false;
         public enum eSourceControlState { CheckedIn, CheckedOutByMe, CheckedOutNotByMe, Unknown };
         private eSourceControlState eSCState = eSourceControlState.Unknown;
         private string sIniFilePath = @"C:\Zalvetra\Sequence\Sequence.ini";
@@ -43,10 +43,10 @@ namespace Sequence {
         #region Source control
         public void SourceControl(string sCon) {
             if (GetWiki() != null) {
-                bSCbConnected = true;
+                bSCConnected = true;
                 sourceControlToolStripMenuItem.Enabled = true;
             } else {
-                bSCbConnected = false;
+                bSCConnected = false;
                 sourceControlToolStripMenuItem.Enabled = false;
             }
         }
@@ -147,7 +147,7 @@ where
                         oDbCommand.Dispose();
                         oFileSequence.sName = tstbName.Text;
                     } catch (Exception ex) {
-                        DialogResult oDlgResult = MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                     }
                     AddLines();
                     UpdateLines();
@@ -201,7 +201,7 @@ order by t_api_qd_process_step_params.id";
                 oDataReader.Dispose();
                 oDbCommand.Dispose();
             } catch (Exception ex) {
-                DialogResult oDlgResult = MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                MessageBox.Show(ex.ToString(), "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
         }
         private void AddLines() {
@@ -211,15 +211,15 @@ order by t_api_qd_process_step_params.id";
                 foreach (CInput oInput in oStep.lInputs) {
                     string[] sInputs = oInput.sValue.Split('>');
                     if (sInputs.Count() == 2) {
-                        CStep sOutStep = oFileSequence.oSteps.Find(element => element.sName == sInputs[0]);
-                        if (sOutStep != null) {
-                            COutput oOutput = sOutStep.lOutputs.Find(element => element.sName == sInputs[1]);
+                        CStep oOutStep = oFileSequence.oSteps.Find(element => element.sName == sInputs[0]);
+                        if (oOutStep != null) {
+                            COutput oOutput = oOutStep.lOutputs.Find(element => element.sName == sInputs[1]);
                             if (oOutput != null) {
                                 int iX1 = GetX1(oStep);
-                                int iX2 = GetX2(sOutStep);
+                                int iX2 = GetX2(oOutStep);
                                 int iY1 = GetY1(oStep, sInputs[1]);
-                                int iY2 = GetY2(sOutStep, sInputs[1]);
-                                string sLineName = "LineConnection_" + oStep.sId + "." + oInput.sID + "-" + sOutStep.sId + "." + oOutput.sID;
+                                int iY2 = GetY2(oOutStep, sInputs[1]);
+                                string sLineName = "LineConnection_" + oStep.sId + "." + oInput.sID + "-" + oOutStep.sId + "." + oOutput.sID;
                                 Control[] ctrl = this.panel1.Controls.Find(sLineName, false);
                                     LineShape lineShape1 = null;
                                     if (ctrl.Count() > 0) {
@@ -233,11 +233,11 @@ order by t_api_qd_process_step_params.id";
                                         lineShape1.Y2 = iY2;
                                         LineConnection oLineConnection = new LineConnection();
                                         oLineConnection.oFrom = oStep;
-                                        oLineConnection.oTo = sOutStep;
+                                        oLineConnection.oTo = oOutStep;
                                         oLineConnection.dynamicLine = lineShape1;
                                         oLineConnection.sFromConnect = oInput.sName;
                                         oLineConnection.sToConnect = oOutput.sName;
-                                        shapeContainer.Name = "LineConnection_" + oStep.sId + "." + oInput.sID + "-" + sOutStep.sId + "." + oOutput.sID;
+                                        shapeContainer.Name = sLineName;
                                         arrLineConnections.Add(oLineConnection);
                                         lineShape1.Visible = true;
                                         panel1.Controls.Add(shapeContainer);
@@ -364,13 +364,13 @@ order by t_api_qd_process_step_params.id";
 
         private void UpdateLines() {
             foreach (LineConnection oLineConn in arrLineConnections) {
-                CStep sFrom = oFileSequence.oSteps.Find(element => element.sId == oLineConn.oFrom.sId);
-                CStep sTo = oFileSequence.oSteps.Find(element => element.sId == oLineConn.oTo.sId);
-                if (sFrom != null && sTo != null) {
-                    int iX1 = GetX1(sFrom);
-                    int iX2 = GetX2(sTo);
-                    int iY1 = GetY1(sFrom, oLineConn.sFromConnect);
-                    int iY2 = GetY2(sTo, oLineConn.sToConnect);
+                CStep oFrom = oFileSequence.oSteps.Find(element => element.sId == oLineConn.oFrom.sId);
+                CStep oTo = oFileSequence.oSteps.Find(element => element.sId == oLineConn.oTo.sId);
+                if (oFrom != null && oTo != null) {
+                    int iX1 = GetX1(oFrom);
+                    int iX2 = GetX2(oTo);
+                    int iY1 = GetY1(oFrom, oLineConn.sFromConnect);
+                    int iY2 = GetY2(oTo, oLineConn.sToConnect);
                     oLineConn.dynamicLine.X1 = iX1;
                     oLineConn.dynamicLine.X2 = iX2;
                     oLineConn.dynamicLine.Y1 = iY1;
@@ -380,7 +380,6 @@ order by t_api_qd_process_step_params.id";
             }
         }
         private int GetY1(CStep oSt, string sName) {
-            string sCtrlName = oSt.GetControlName();
             return Convert.ToInt16(oSt.GetDisplayValue("Y")) + ((usStep)panel1.Controls[oSt.GetControlName()]).GetInputOffset(sName);
         }
         private int GetY2(CStep oSt, string sName) {
@@ -531,14 +530,13 @@ order by t_api_qd_process_step_params.id";
 
         public void RunSequence() {
             toolStripButton2.ToolTipText = "Cancel";
-            CLog rls = new CLog(oIni, rtbErrors);
+            CLog oLog = new CLog(oIni, rtbErrors);
             CheckToSave();
             Cursor.Current = Cursors.WaitCursor;
             ClearCalValue();
             oFileSequence.bIfElseFlag = false;
             List<string> arrInputs = new List<string>();
-            foreach (CStep step in oFileSequence.oSteps) {
-                CStep oSt = step;
+            foreach (CStep oSt in oFileSequence.oSteps) {
                 foreach (CInput oInp in oSt.lInputs) {
                     if (oInp.sValue == "?") arrInputs.Add(oSt.sName + "." + oInp.sName);
                 }
@@ -555,13 +553,13 @@ order by t_api_qd_process_step_params.id";
                             string sControlName = oStep.GetControlName();
                             if (sControlName.Contains("usStep")) {
                                 if (ToRunStep(oStep)) {
-                                    rls.StartStep(oStep);
+                                    oLog.StartStep(oStep);
                                     string sSoapRes = "";
                                     HighlightCurrentStep(oStep, sControlName);
-                                    bFinished = oStep.Calculate(rls.InFileName(), rls.OutFileName(), ref sSoapRes);
+                                    bFinished = oStep.Calculate(oLog.InFileName(), oLog.OutFileName(), ref sSoapRes);
                                     HighlightCurrentStep(oStep, sControlName);
-                                    rls.EndStep(oStep, sSoapRes);
-                                } else rls.WriteMessage("    Step '" + oStep.sName + "' skipped due to if step");
+                                    oLog.EndStep(oStep, sSoapRes);
+                                } else oLog.WriteMessage("    Step '" + oStep.sName + "' skipped due to if step");
                             }
                         }
                         oFileSequence.iCurrentStep++;
@@ -572,7 +570,7 @@ order by t_api_qd_process_step_params.id";
                     }
                     if (toolStripButton2.ToolTipText == "Run") bFinished = true;
                 }
-                rls.Finish(oFileSequence);
+                oLog.Finish(oFileSequence);
                 Cursor.Current = Cursors.Default;
             }
             toolStripButton2.ToolTipText = "Run";
@@ -594,11 +592,11 @@ order by t_api_qd_process_step_params.id";
             }
         }
         private bool ToRunStep(CStep oStep) {
-            bool ToRunStep = true;
+            bool bToRun = true;
             if (oFileSequence.bIfElseFlag) {
-                if (oStep.sType != "IF" && oStep.sType != "ELSE" && oStep.sType != "END IF") ToRunStep = false;
+                if (oStep.sType != "IF" && oStep.sType != "ELSE" && oStep.sType != "END IF") bToRun = false;
             }
-            return ToRunStep;
+            return bToRun;
         }
         private void GetInputs(List<string> arrInputs) {
             if (arrInputs.Count() > 0) {
@@ -641,19 +639,16 @@ order by t_api_qd_process_step_params.id";
             oFileSequence.bIfElseFlag = false;
         }
         private void toolStripButton4_Click(object sender, EventArgs e) {
-            Control cCtl;
             if (toolStripButton4.ToolTipText == "Show Name") {
                 toolStripButton4.ToolTipText = "Show Values";
                 toolStripButton4.Image = Properties.Resources.Properties;
-                foreach (object ctl in panel1.Controls) {
-                    cCtl = (Control)ctl;
+                foreach (Control cCtl in panel1.Controls) {
                     if (cCtl.GetType() == typeof(usStep)) ((usStep)cCtl).ShowType = usStep.eShowType.Values;
                 }
             } else {
                 toolStripButton4.ToolTipText = "Show Name";
                 toolStripButton4.Image = Properties.Resources.Values;
-                foreach (object ctl in panel1.Controls) {
-                    cCtl = (Control)ctl;
+                foreach (Control cCtl in panel1.Controls) {
                     if (cCtl.GetType() == typeof(usStep)) ((usStep)cCtl).ShowType = usStep.eShowType.Names;
                 }
             }
@@ -682,7 +677,7 @@ order by t_api_qd_process_step_params.id";
         }
 
         private void UpdateIcon() {
-            if (bSCbConnected) {
+            if (bSCConnected) {
                 CWikiSourceControl oWikiSourceControl = GetWiki();
                 CWikiSourceControl.CSCStatus oStatus = oWikiSourceControl.FindById(this.tstbId.Text);
                 if (oStatus != null) {
@@ -745,7 +740,7 @@ order by t_api_qd_process_step_params.id";
                 DbCommand oDbCommand = GetConnection().CreateCommand();
                 oDbCommand.CommandText = sSql;
                 oDbCommand.CommandType = CommandType.Text;
-                int iRes = oDbCommand.ExecuteNonQuery();
+                oDbCommand.ExecuteNonQuery();
                 oDbCommand.Dispose();
             } catch (Exception ex) {
                 WriteMessage(ex.Message + " (" + sSql + ")", "RunSql");
@@ -1070,7 +1065,6 @@ End;";
         }
 
         private void contextMenuStrip2_Opening(object sender, System.ComponentModel.CancelEventArgs e) {
-            string sSenderType = sender.GetType().ToString();
         }
 
         private void runStepToolStripMenuItem_Click(object sender, EventArgs e) {
@@ -1082,13 +1076,11 @@ End;";
             
             List<string> arrInputs = new List<string>();
             WriteMessage("Started as " + System.DateTime.Now.ToString(), "runStepToolStripMenuItem_Click-02");
-            foreach (CInput oInp in oStep.lInputs) {
-                CInput oInput = oInp;
+            foreach (CInput oInput in oStep.lInputs) {
                 if (oInput.sValue == "?") arrInputs.Add(oStep.sName + "." + oInput.sName);
             }
             GetInputs(arrInputs);
-            foreach (CInput oInp in oStep.lInputs) {
-                CInput oInput = oInp;
+            foreach (CInput oInput in oStep.lInputs) {
                 if (oInput.sValue != "?" && oInput.sValue.IndexOf('>') < 0) oInput.sCalValue = oInput.sValue;
             }
             if (oStep != null) {
@@ -1280,7 +1272,6 @@ End;";
         }
 
         private void contextMenuStrip1_Opening(object sender, CancelEventArgs e) {
-            string sSenderType = sender.GetType().ToString();
             m_oConContextMenuStripSourceControl = ((ContextMenuStrip)sender).SourceControl;
         }
 
@@ -1372,7 +1363,7 @@ End;";
             }
         }
         private string GetNextId() {
-            string iRes = "-1";
+            string sRes = "-1";
             string sSql = @"
 select max(ID) 
 from t_api_qd_process 
@@ -1386,7 +1377,7 @@ from t_api_qd_process
                 oDbCommand.CommandType = CommandType.Text;
                 oDataReader = oDbCommand.ExecuteReader();
                 if (oDataReader.Read()) {
-                    iRes = (Convert.ToInt32(oDataReader[0].ToString()) + 1).ToString();
+                    sRes = (Convert.ToInt32(oDataReader[0].ToString()) + 1).ToString();
                 };
                 oDataReader.Close();
 
@@ -1396,10 +1387,10 @@ from t_api_qd_process
                 if (oDataReader != null) oDataReader.Close();
                 if (oDbCommand != null) oDbCommand.Dispose();
             }
-            return iRes;
+            return sRes;
         }
         private string GetStepNextId(string sProcessId) {
-            string iRes = "-1";
+            string sRes = "-1";
             string sSql = @"
 select max(ID) 
 from T_API_QD_PROCESS_STEP where PROCESS_ID=$PROCESS_ID$
@@ -1412,14 +1403,14 @@ from T_API_QD_PROCESS_STEP where PROCESS_ID=$PROCESS_ID$
                 oDbCommand.CommandType = CommandType.Text;
                 DbDataReader oDataReader = oDbCommand.ExecuteReader();
                 if (oDataReader.Read()) {
-                    iRes = (Convert.ToInt32(oDataReader[0].ToString()) + 1).ToString();
+                    sRes = (Convert.ToInt32(oDataReader[0].ToString()) + 1).ToString();
                 };
                 oDataReader.Close();
 
             } catch (Exception ex) {
                 WriteMessage(ex.ToString(), "GetStepNextId");
             }
-            return iRes;
+            return sRes;
         }
         private void cloneToolStripMenuItem_Click(object sender, EventArgs e) {
             string sClone = GetSaveCommand();
