@@ -1085,10 +1085,10 @@ namespace CSequence
         {
             if (lInputs.Count() > 1 && lOutputs.Count() > 0)
             {
-                CInput oInputns = lInputs.Find(element => element.sName == lInputs[0].sCalValue);
-                if (oInputns != null)
+                CInput oMapInput = lInputs.Find(element => element.sName == lInputs[0].sCalValue);
+                if (oMapInput != null)
                 {
-                    lOutputs[0].sCalValue = oInputns.sValue;
+                    lOutputs[0].sCalValue = oMapInput.sValue;
                 }
             }
 

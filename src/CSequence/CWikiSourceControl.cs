@@ -103,10 +103,10 @@ namespace CSequence
                     oLoad.Invoke(oPage, null);
 
                     FieldInfo oField = oPage.GetType().GetField("text");
-                    string oText;
+                    string sPageText;
 
-                    oText = (String)oField.GetValue(oPage);
-                    if (oText != "")
+                    sPageText = (String)oField.GetValue(oPage);
+                    if (sPageText != "")
                     {
                         sLastError = "Page Text already exists (" + m_sSCSite + "." + sName + ")";
                         return;
@@ -162,14 +162,14 @@ namespace CSequence
                     oLoad.Invoke(oPage, null);
 
                     FieldInfo oField = oPage.GetType().GetField("text");
-                    string oText;
+                    string sPageText;
 
-                    oText = (String)oField.GetValue(oPage);
+                    sPageText = (String)oField.GetValue(oPage);
 
                     string sUpdate = "===" + sName + "===\n";
                     sUpdate += "<Pre>\n" + sText + "\n</Pre>";
 
-                    string s1 = oText.Replace("\r\n", "");
+                    string s1 = sPageText.Replace("\r\n", "");
                     s1 = s1.Replace("\n", "");
 
                     string s2 = sUpdate.Replace("\r\n","");
@@ -242,7 +242,7 @@ namespace CSequence
 
        public String CheckOut(string sId,string sName, string sUser)
        {
-           string oText = "";
+           string sPageText = "";
            if (Connect() == true)
            {
                 sLastError = "";
@@ -259,7 +259,7 @@ namespace CSequence
                     MethodInfo oLoad = oPage.GetType().GetMethod("Load");
                     oLoad.Invoke(oPage, null);
                     FieldInfo oField = oPage.GetType().GetField("text");
-                    oText = (String)oField.GetValue(oPage);
+                    sPageText = (String)oField.GetValue(oPage);
                     this.SaveStatus();
                 }
                 else
@@ -278,7 +278,7 @@ namespace CSequence
                 }
            } //if logged in
 
-           return oText;
+           return sPageText;
        }
        public String GetHistoryAtDate(string sName, DateTime tmTime,ref String sData)
        {
@@ -404,29 +404,29 @@ namespace CSequence
 
        public String GetText(String sName)
        {
-       String sPatch = "";
+       String sPageText = "";
        if (Connect() == true) 
        { 
-           Assembly ass = Assembly.LoadFrom("DotNetWikiBot.dll");
-           Type type = ass.GetType("DotNetWikiBot.Page");
+           Assembly oAss = Assembly.LoadFrom("DotNetWikiBot.dll");
+           Type oType = oAss.GetType("DotNetWikiBot.Page");
 
-           Object o = Activator.CreateInstance(type, new Object[] { m_oSite, m_sSCSite + "." + sName });
-           MethodInfo miLoad = o.GetType().GetMethod("Load");
-           miLoad.Invoke(o, null);
-           FieldInfo miTextField = o.GetType().GetField("text");
+           Object oPage = Activator.CreateInstance(oType, new Object[] { m_oSite, m_sSCSite + "." + sName });
+           MethodInfo oLoad = oPage.GetType().GetMethod("Load");
+           oLoad.Invoke(oPage, null);
+           FieldInfo oField = oPage.GetType().GetField("text");
 
-           sPatch = (string)miTextField.GetValue(o);
+           sPageText = (string)oField.GetValue(oPage);
            // cleansing
-           int nInx = sPatch.IndexOf("<Pre>\n");
-           if (nInx > 0) sPatch = sPatch.Substring(nInx + 6);
-                sPatch = sPatch.Replace("===" + m_sSCSite + "." +  sName + "===\n", "");
-                sPatch = sPatch.Replace("===" + sName + "===\n", "");
+           int nInx = sPageText.IndexOf("<Pre>\n");
+           if (nInx > 0) sPageText = sPageText.Substring(nInx + 6);
+                sPageText = sPageText.Replace("===" + m_sSCSite + "." +  sName + "===\n", "");
+                sPageText = sPageText.Replace("===" + sName + "===\n", "");
 
 
-                sPatch = sPatch.Replace("<Pre>\n", "");
-                sPatch = sPatch.Replace("</Pre>", "");
+                sPageText = sPageText.Replace("<Pre>\n", "");
+                sPageText = sPageText.Replace("</Pre>", "");
            }
-           return sPatch;
+           return sPageText;
         }
        // we only delete type records at moment
        public void Delete(String sId)
@@ -450,17 +450,17 @@ namespace CSequence
             sText = sText + "</Pre>";
 
 
-           Assembly ass = Assembly.LoadFrom("DotNetWikiBot.dll");
-           Type type = ass.GetType("DotNetWikiBot.Page");
+           Assembly oAss = Assembly.LoadFrom("DotNetWikiBot.dll");
+           Type oType = oAss.GetType("DotNetWikiBot.Page");
 
-           Object o = Activator.CreateInstance(type, new Object[] { m_oSite, m_sSCSite });
-           MethodInfo miLoad = o.GetType().GetMethod("Load");
-           miLoad.Invoke(o, null);
+           Object oPage = Activator.CreateInstance(oType, new Object[] { m_oSite, m_sSCSite });
+           MethodInfo oLoad = oPage.GetType().GetMethod("Load");
+           oLoad.Invoke(oPage, null);
 
-           MethodInfo oMethodSave = type.GetMethod("Save",
+           MethodInfo oMethodSave = oType.GetMethod("Save",
                 BindingFlags.Public | BindingFlags.Instance, null,
                 new Type[] { typeof(string) }, null);
-            oMethodSave.Invoke(o, new Object[] { sText });
+            oMethodSave.Invoke(oPage, new Object[] { sText });
         } 
     }
 
@@ -479,10 +479,10 @@ namespace CSequence
                 {
                     oLoad.Invoke(oPage, null);
                     FieldInfo oField = oPage.GetType().GetField("text");
-                    String oText = (String)oField.GetValue(oPage);
-                    oText = oText.Replace("<Pre>\n", "");
-                    oText = oText.Replace("</Pre>", "");
-                    foreach (String line in oText.Split('\n'))
+                    String sPageText = (String)oField.GetValue(oPage);
+                    sPageText = sPageText.Replace("<Pre>\n", "");
+                    sPageText = sPageText.Replace("</Pre>", "");
+                    foreach (String line in sPageText.Split('\n'))
                     {
                         string[] columnValues = line.Split(',');
                         if (columnValues.Count() >= 5)

@@ -554,11 +554,11 @@ order by t_api_qd_process_step_params.id";
                             if (sControlName.Contains("usStep")) {
                                 if (ToRunStep(oStep)) {
                                     oLog.StartStep(oStep);
-                                    string sSoapRes = "";
+                                    string sDebug = "";
                                     HighlightCurrentStep(oStep, sControlName);
-                                    bFinished = oStep.Calculate(oLog.InFileName(), oLog.OutFileName(), ref sSoapRes);
+                                    bFinished = oStep.Calculate(oLog.InFileName(), oLog.OutFileName(), ref sDebug);
                                     HighlightCurrentStep(oStep, sControlName);
-                                    oLog.EndStep(oStep, sSoapRes);
+                                    oLog.EndStep(oStep, sDebug);
                                 } else oLog.WriteMessage("    Step '" + oStep.sName + "' skipped due to if step");
                             }
                         }
